@@ -5,7 +5,6 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using SybeLio.useclass;
-using SybeLio.data;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 namespace SybeLio

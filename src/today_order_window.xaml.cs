@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Windows.Threading;
-using SybeLio.comm;
 using SybeLio.useclass;
 
 namespace SybeLio

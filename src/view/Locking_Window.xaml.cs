@@ -1,4 +1,3 @@
-using SybeLio.view_model;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -10,7 +10,6 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using ImageOfStock;
 using Newtonsoft.Json;
-using SybeLio.help;
 using SybeLio.model;
 using SybeLio.useclass;
 using MessageBox = System.Windows.MessageBox;
