@@ -1486,8 +1486,46 @@ namespace SybeLio
                     RowDefinition tdl = new RowDefinition();
                     tdl.Height = new System.Windows.GridLength(350);
                     showgrid.RowDefinitions.Add(tdl);
+                    init_tradinggrid();
                     tradinggrid.Visibility = System.Windows.Visibility.Visible;
                 }
+            }
+        }
+
+        Revoke_Window revokewindow;
+        /// <summary>
+        /// 交易面板：每次打开时新建各窗口（它们在构造时用当前登录的 token 请求服务器），
+        /// 标签的序号即 App.trad_window_num；锁屏盖在标签页上，输入密码后隐藏。
+        /// </summary>
+        void init_tradinggrid()
+        {
+            tradinggrid.Children.Clear();
+            revokewindow = new Revoke_Window();
+            string[] headers = { "买入", "卖出", "预埋单", "交割申请", "撤单", "当日委托", "当日成交", "历史成交", "资金持仓", "出金", "出金查询", "交割查询", "修改密码", "修改资料" };
+            UIElement[] windows = { new Buy_window(), new Sell_Window(), new Prepare_Buy_Window(), new Delivery_Window(), revokewindow, new Today_Order_Window(), new Today_Dealed_Window(), new History_Dealed_Window(), new Gold_Position_Window(), new Gold_Application(), new Query_Gold_Apply_Window(), new Query_Position_Window(), new Change_Pasword(), new Modify_User_Information() };
+            TabControl tradtab = new TabControl();
+            tradtab.TabStripPlacement = Dock.Left;
+            for (int i = 0; i < headers.Length; i++)
+            {
+                tradtab.Items.Add(new TabItem() { Header = headers[i], Content = windows[i] });
+            }
+            tradtab.SelectionChanged += tradtab_SelectionChanged;
+            tradinggrid.Children.Add(tradtab);
+            tradinggrid.Children.Add(new Locking_Window());
+            tradtab.SelectedIndex = 0;
+        }
+
+        private void tradtab_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            // 标签内的表格和下拉框的 SelectionChanged 也会冒泡到这里
+            if (e.OriginalSource != sender)
+            {
+                return;
+            }
+            ((App)Application.Current).trad_window_num = ((TabControl)sender).SelectedIndex;
+            if (((TabControl)sender).SelectedIndex == 4)
+            {
+                revokewindow.initdatagridlist();
             }
         }
 
