@@ -93,9 +93,9 @@ namespace SybeLio.chart
             for (int i = iParam - 1; i < OHLCData.Count; ++i)
             {
                 DateTime Item = OHLCData[i].Date;
-                this.MID.Add(new KeyValuePair<DateTime, double>(Item, mid[i - iParam + 1]));
-                this.UPPER.Add(new KeyValuePair<DateTime, double>(Item, upper[i - iParam + 1]));
-                this.LOWER.Add(new KeyValuePair<DateTime, double>(Item, lower[i - iParam + 1]));
+                this.MID.Add(new KeyValuePair<DateTime, double>(Item, mid[i]));
+                this.UPPER.Add(new KeyValuePair<DateTime, double>(Item, upper[i]));
+                this.LOWER.Add(new KeyValuePair<DateTime, double>(Item, lower[i]));
             }
         }
 
