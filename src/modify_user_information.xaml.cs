@@ -22,9 +22,7 @@ namespace SybeLio
 
             string realname = username.Text;
             string email = user_emil.Text;
-            // The id_type sent to the server is the logged-in user_id, not the id_type box. The
-            // box's text is never read, so whatever is typed there is not submitted.
-            string idtype = ((App)Application.Current).user_id;
+            string idtype = id_type.Text;
             string idno = id_num.Text;
             string idaddr = id_address.Text;
             string phone = user_phone.Text;
@@ -74,10 +72,9 @@ namespace SybeLio
             string userid = ((App)Application.Current).user_id;
             // The sign is an MD5 over the values concatenated in alphabetical order of their
             // parameter names: address, card_no, email, id_addr, id_no, id_type, mobile,
-            // open_bank_name, phone, realname. The method name, token and user_id follow. id_type
-            // and user_id are the same value here, which is why userid appears in both places.
+            // open_bank_name, phone, realname. The method name, token and user_id follow.
             // Reordering or dropping a piece changes the digest.
-            string strOrgCmdtext = paddress+ ban_id.Text+email+ idaddr+idno+ userid+ mobile+ bank_type.Text+ phone+ realname + strMethodName + ((App)Application.Current).token + userid;
+            string strOrgCmdtext = paddress+ ban_id.Text+email+ idaddr+idno+ idtype+ mobile+ bank_type.Text+ phone+ realname + strMethodName + ((App)Application.Current).token + userid;
             strOrgCmdtext = h_Post.getmd5(strOrgCmdtext);
 
             StringBuilder sb = new StringBuilder();

@@ -75,7 +75,7 @@ namespace SybeLio
                         var array = jo2["data"]["info"];
                         var count = array.Count();
 
-                        // Rows are appended to Revokeorderlist, which this method does not clear.
+                        Revokeorderlist.Clear();
                         for (int i = 0; i < count; i++)
                         {
                             useclass.Order_List order = new useclass.Order_List();

@@ -184,12 +184,6 @@ namespace SybeLio.view
                     string cash = response["data"]["cash"].ToString();
                     string bala = response["data"]["balance"].ToString();
 
-                    // If the shared position collection is empty, the method returns before
-                    // filling it. In that case the summary fields are not updated either.
-                    if ((System.Windows.Application.Current as App).userpositionmessage.product.Count == 0)
-                    {
-                        return;
-                    }
                     (System.Windows.Application.Current as App).userpositionmessage.product.Clear();
                     // Entries are appended in server order after the shared collection is cleared.
                     // The grid set in the constructor is bound to this same collection, so it

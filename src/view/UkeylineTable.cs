@@ -286,6 +286,11 @@ namespace SybeLio.view
 				return;
 			}
 			int num = jo["data"]["info"].Count();
+			if (num > 0 && curr_keykine_type >= 1 && curr_keykine_type <= 11)
+			{
+				All_Message_With_Keyline keyline = (System.Windows.Application.Current as App).keylinedatalist[filtration];
+				new[] { keyline.daylinelist1, keyline.daylinelist2, keyline.daylinelist3, keyline.daylinelist4, keyline.daylinelist5, keyline.daylinelist6, keyline.daylinelist7, keyline.daylinelist8, keyline.daylinelist9, keyline.daylinelist10, keyline.daylinelist11 }[curr_keykine_type - 1].Clear();
+			}
 			// Walks the response from last to first, so each list receives the rows in the reverse
 			// of response order.
 			for (int i2 = num - 1; i2 >= 0; i2--)
