@@ -286,7 +286,7 @@ namespace SybeLio.view
 				return;
 			}
 			int num = jo["data"]["info"].Count();
-			if (num > 0 && curr_keykine_type >= 1 && curr_keykine_type <= 11)
+			if (num > 0)
 			{
 				All_Message_With_Keyline keyline = (System.Windows.Application.Current as App).keylinedatalist[filtration];
 				new[] { keyline.daylinelist1, keyline.daylinelist2, keyline.daylinelist3, keyline.daylinelist4, keyline.daylinelist5, keyline.daylinelist6, keyline.daylinelist7, keyline.daylinelist8, keyline.daylinelist9, keyline.daylinelist10, keyline.daylinelist11 }[curr_keykine_type - 1].Clear();
