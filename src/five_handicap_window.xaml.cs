@@ -142,6 +142,8 @@ namespace SybeLio
                             (Application.Current as App).keylinedatalist[index].trad_historylist.Add(market_history);
 
                         }
+                        // The list raises no change events, so the grid rereads it after the refill.
+                        trad_grid_list.Items.Refresh();
 
 
 
