@@ -14,7 +14,7 @@ namespace ExchangeServer;
 public sealed class Exchange
 {
     const decimal FeeRate = 0.003m;
-    const int MaxCandles = 1200;   // newest candles per Lines.KLine reply
+    const int MaxCandles = 300;    // newest candles per Lines.KLine reply
     static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
     static readonly int[] MinuteSpans = { 60, 300, 900, 1800, 3600, 7200 };
     static readonly string[] ProfileKeys =
@@ -160,7 +160,7 @@ public sealed class Exchange
 
     // Past trades by a fixed rule: a mean-reverting random walk around the base price, driven by a
     // linear congruential generator seeded from the seed file; a few trades a day over the past
-    // `days` days, then one trade a minute from yesterday's midnight until now.
+    // `days` days, then one trade every five minutes from yesterday's midnight until now.
     void GenerateHistory(Product pr)
     {
         var s = pr.S;
@@ -183,8 +183,8 @@ public sealed class Exchange
             for (int k = 0; k < tpd; k++)
                 Add(today - d * 86400L + 9 * 3600 + k * (23400 / tpd) + (long)(Next() * 600),
                     s.DailyVol / Math.Sqrt(tpd), s.Lot * (120 + (int)(Next() * 120)));
-        for (long t = denseFrom; t < now - 59; t += 60)
-            Add(t + (long)(Next() * 50), s.DailyVol / Math.Sqrt(1440), 1 + (int)(Next() * s.Lot));
+        for (long t = denseFrom; t < now - 299; t += 300)
+            Add(t + (long)(Next() * 250), s.DailyVol / Math.Sqrt(288), 1 + (int)(Next() * s.Lot));
     }
 
     static decimal Last(Product pr) => pr.Trades.Count > 0 ? pr.Trades[^1].Price : pr.S.BasePrice;
