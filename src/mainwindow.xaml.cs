@@ -631,7 +631,7 @@ namespace SybeLio
                                 // codes the last match wins.
                                 for (int j = 0; j < listcount; j++)
                                 {
-                                    if (item_id_string == ((App)Application.Current).product_list[j].main_3)
+                                    if (item_id_show_strting == ((App)Application.Current).product_list[j].main_3)
                                     {
                                         selfpickingtemp.last_pricecolor = ((App)Application.Current).product_list[j].main_9color;
                                         selfpickingtemp.up_limit_percolor = ((App)Application.Current).product_list[j].main_22color;
