@@ -1,6 +1,4 @@
-using System;
 using System.Windows.Controls;
-using System.Windows.Threading;
 
 namespace SybeLio.view
 {
@@ -9,15 +7,9 @@ namespace SybeLio.view
     /// </summary>
     public partial class TradMoreListControl : UserControl
     {
-        private DispatcherTimer refreshtimer = new DispatcherTimer();
-
         public TradMoreListControl()
         {
             InitializeComponent();
-            //UkeylineTable 每 5 秒原地清空重填该 List，List 不发变更通知，故每秒重读一次
-            refreshtimer.Interval = TimeSpan.FromSeconds(1);
-            refreshtimer.Tick += (sender, e) => tradlist.Items.Refresh();
-            refreshtimer.Start();
         }
     }
 }

@@ -138,6 +138,8 @@ namespace SybeLio.view
 						item.flag = flag;
 						historylsit.Add(item);
 					}
+					// The list raises no change events, so the trade list rereads it after the refill.
+					tardmorelist.tradlist.Items.Refresh();
 				}
 				else
 				{
@@ -351,6 +353,7 @@ namespace SybeLio.view
 					break;
 				}
 			}
+			UpdateDataToGraph();
 		}
 
 		/// <summary>
@@ -539,10 +542,11 @@ namespace SybeLio.view
 			DayLineChart.SetTitle(kdjPanelID, "KDJ(9,3,3)");
 			DayLineChart.SetTitle(volumePanelID, "VOL(5,10,20)");
 			DayLineChart.SetTitle(macdPanelID, "MACD(12,26,9)");
-			// Only minute, day, week and month periods set an interval type here. Daily, quarterly
-			// and yearly keep whatever the chart already had, and the MACD panel is never set.
+			// Each period sets its interval type, quarterly and yearly the month one; the
+			// MACD panel is never set.
 			switch (watch_name)
 			{
+			case "\u5206钟":
 			case "5\u5206钟":
 			case "15\u5206钟":
 			case "30\u5206钟":
@@ -563,6 +567,8 @@ namespace SybeLio.view
 				DayLineChart.SetIntervalType(kdjPanelID, ChartGraph.IntervalType.Week);
 				break;
 			case "\u6708线":
+			case "\u5b63线":
+			case "\u5e74线":
 				DayLineChart.SetIntervalType(mainPanelID, ChartGraph.IntervalType.Month);
 				DayLineChart.SetIntervalType(volumePanelID, ChartGraph.IntervalType.Month);
 				DayLineChart.SetIntervalType(kdjPanelID, ChartGraph.IntervalType.Month);
@@ -577,10 +583,11 @@ namespace SybeLio.view
 				int Xhour = 0;
 				int Xmin = 0;
 				// Each point's time is cut down to the period's resolution. Minute periods keep
-				// year through minute, day and week keep the date, month keeps year and month with
-				// day 1. Other periods fall back to 1970-01-01 00:00.
+				// year through minute, day and week keep the date, month, quarter and year keep year
+				// and month with day 1.
 				switch (watch_name)
 				{
+				case "\u5206钟":
 				case "5\u5206钟":
 				case "15\u5206钟":
 				case "30\u5206钟":
@@ -599,6 +606,8 @@ namespace SybeLio.view
 					Xday = Convert.ToInt32(CandleStickList[i].Date.Day);
 					break;
 				case "\u6708线":
+				case "\u5b63线":
+				case "\u5e74线":
 					Xyear = Convert.ToInt32(CandleStickList[i].Date.Year);
 					Xmonth = Convert.ToInt32(CandleStickList[i].Date.Month);
 					break;
