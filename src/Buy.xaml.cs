@@ -182,8 +182,6 @@ namespace SybeLio
                     (Application.Current as App).available_money = wtshouxufei;
 
                     Available_money.Content = wtshouxufei.ToString();
-                    // isNumberic accepts digits only, so a price with a decimal point such as
-                    // "12.5" skips the calculation and shows "0" here.
                     if ((product_price.Text.Length > 0) && isNumberic(product_price.Text))
                     {
 
@@ -224,14 +222,8 @@ namespace SybeLio
         //判断字符串是否为数字
         public static bool isNumberic(string _string)
         {
-            if (string.IsNullOrEmpty(_string))
-                return false;
-            foreach (char c in _string)
-            {
-                if (!char.IsDigit(c))
-                    return false;
-            }
-            return true;
+            double value;
+            return double.TryParse(_string, out value);
         }
 
 

@@ -167,8 +167,8 @@ namespace SybeLio
         public History_Dealed_Window()
         {
             InitializeComponent();
-            this.datepicker1.SelectedDate = DateTime.Now;
-            this.datepicker2.SelectedDate = DateTime.Now;
+            this.datepicker1.SelectedDate = DateTime.Today;
+            this.datepicker2.SelectedDate = DateTime.Today;
         }
 
         private void updatebtn_Click(object sender, RoutedEventArgs e)

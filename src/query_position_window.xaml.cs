@@ -116,6 +116,8 @@ namespace SybeLio
                             }
                             orderlist.Add(order);
                         }
+                        // Needed because List<T> raises no change events for the grid to follow.
+                        Lst_Position.Items.Refresh();
                     }
                     else
                     {

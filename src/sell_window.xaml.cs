@@ -479,6 +479,7 @@ namespace SybeLio
         private void product_id_Loaded(object sender, RoutedEventArgs e)
         {
             int size = ((App)Application.Current).prouctidlists.Count;
+            product_id.Items.Clear();
             for (int i = 0; i < size; i++)
             {
                 // Each product's outnum becomes the combo box text, and getuse_id later maps this

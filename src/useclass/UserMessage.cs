@@ -1,4 +1,4 @@
-using System.Collections.Generic;
+using System.Collections.ObjectModel;
 namespace SybeLio.useclass
 {
     public class UserPositionMessage
@@ -12,7 +12,7 @@ namespace SybeLio.useclass
         public string fund;              //可用资金
         public string balance;               //资金余额
         public string cash;              //可取资金
-        public List<userpositionproduct> product = new List<userpositionproduct>();
+        public ObservableCollection<userpositionproduct> product = new ObservableCollection<userpositionproduct>();
     }
     public class userpositionproduct : NotificationObject
     {

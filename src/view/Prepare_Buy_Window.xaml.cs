@@ -570,10 +570,11 @@ namespace SybeLio.view
         private void product_id_Loaded(object sender, RoutedEventArgs e)
         {
             int num = (Application.Current as App).prouctidlists.Count;
+            product_id.Items.Clear();
             for (int i = 0; i < num; i++)
             {
-                // Combo items are built from each entry's outnum in list order, once, when the
-                // combo box loads.
+                // Combo items are built anew from each entry's outnum in list order, each time
+                // the combo box loads.
                 string product = (Application.Current as App).prouctidlists[i].outnum.ToString();
                 ComboBoxItem aa = new ComboBoxItem();
                 aa.Content = product;

@@ -408,6 +408,7 @@ namespace SybeLio.view
         private void product_id_Loaded(object sender, RoutedEventArgs e)
         {
             int nlen = (((App)Application.Current).prouctidlists).Count;
+            product_id.Items.Clear();
             for (int i = 0; i < nlen; i++)
             {
                 String name = (((App)Application.Current).prouctidlists)[i].outnum.ToString();
