@@ -13,7 +13,7 @@ namespace SybeLio
             InitializeComponent();
             // The page loads as soon as the window is built, so it starts fetching before the
             // window is shown.
-            this.wangye.Source = new System.Uri("https://admin.exchange.example/index.php?g=Portal&m=list&a=index&id=1");
+            this.wangye.Source = new System.Uri(Properties.Settings.Default.notice_url);
         }
 
         private void button_Click(object sender, RoutedEventArgs e)

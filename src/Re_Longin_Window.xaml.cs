@@ -50,6 +50,11 @@ namespace SybeLio
                     app.token = jo["data"]["token"].ToString();
                     app.user_password = this.passwd.Password;//锁屏时比对
                     app.IsUserLogin = true;
+                    //启动后的登录在此载入资料；启动时的登录由主窗口的 InitEventFuncation 载入
+                    if (app.main != null)
+                    {
+                        app.main.getuserinformationfun();
+                    }
                     this.DialogResult = true;
                 }
                 else

@@ -739,7 +739,7 @@ namespace SybeLio
         }
 
 
-        void getuserinformationfun()
+        public void getuserinformationfun()
         {
             try
             {

@@ -3,7 +3,7 @@ using System.Configuration;
 namespace SybeLio.Properties
 {
     /// <summary>
-    /// 程序设置：服务器地址、密码盐（应用级，可在 SybeLio.dll.config 中修改）和公告显示日期（用户级）
+    /// 程序设置：服务器地址、公告页地址、密码盐（应用级，可在 SybeLio.dll.config 中修改）和公告显示日期（用户级）
     /// </summary>
     internal sealed class Settings : ApplicationSettingsBase
     {
@@ -22,6 +22,16 @@ namespace SybeLio.Properties
         public string server_url
         {
             get { return (string)this["server_url"]; }
+        }
+
+        /// <summary>
+        /// 每日公告页的地址
+        /// </summary>
+        [ApplicationScopedSetting]
+        [DefaultSettingValue("http://127.0.0.1:8080/index.php?g=Portal&m=list&a=index&id=1")]
+        public string notice_url
+        {
+            get { return (string)this["notice_url"]; }
         }
 
         /// <summary>

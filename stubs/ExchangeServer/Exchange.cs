@@ -1,6 +1,7 @@
 // Stand-in for the SybeLio trading server, which can't be had: it runs here so the client has
 // something to talk to. This file holds the exchange's in-memory state (seeded from seed.json)
-// and answers the services of shared/protocol.md §3 and §5 from it.
+// and answers from it the services the client calls: login, quotes, lines, orders, parked orders,
+// delivery, funds, holdings, profile, password and watch list.
 using System.Globalization;
 using System.Net;
 using System.Security.Cryptography;
@@ -96,7 +97,7 @@ public sealed class Exchange
     public string Salt => seed.Salt;
     public IEnumerable<string> Codes => products.Select(p => p.S.Code);
 
-    // §1/§2/§3: sign, required fields and token checks, then the service itself under the one lock.
+    // Sign, required fields and token checks, then the service itself under the one lock.
     public (int ret, Data data, string msg) Call(string name, Params p)
     {
         if (!services.TryGetValue(name, out var s)) return Refuse(400, "未知的服务: " + name, null);
@@ -338,7 +339,7 @@ public sealed class Exchange
         return d;
     }
 
-    // One Market.MarketList row (§4): quotes from the book and the trades, reference fields from the seed.
+    // One Market.MarketList row: quotes from the book and the trades, reference fields from the seed.
     Data Row(Product pr)
     {
         var s = pr.S; var ts = pr.Trades; var d = Today(pr);
@@ -432,6 +433,16 @@ public sealed class Exchange
             foreach (var kv in seed.RefFields) sb.Append($"<tr><td>{E(kv.Value[0])}</td><td>{E(RefValue(pr, kv.Key))}</td></tr>");
             return sb.Append("</table></body></html>").ToString();
         }
+    }
+
+    // The plain HTML page of the daily announcements (the client's notice_url), from the seed, newest first.
+    public string NoticePage()
+    {
+        var sb = new StringBuilder("<!DOCTYPE html><html><head><meta charset=\"utf-8\"><title>公告</title></head><body>");
+        string E(string x) => WebUtility.HtmlEncode(x);
+        foreach (var a in seed.Announcements.OrderByDescending(a => a.Date, StringComparer.Ordinal))
+            sb.Append($"<h3>{E(a.Title)}</h3><p>{E(a.Date)}</p><p>{E(a.Text)}</p>");
+        return sb.Append("</body></html>").ToString();
     }
 
     // One point per minute that had trades today, oldest first; avg_price is the running average price of the day.
@@ -730,6 +741,7 @@ public sealed class Seed
     public Dictionary<string, string[]> RefFields;
     public List<ProductSeed> Products;
     public List<UserSeed> Users;
+    public List<AnnouncementSeed> Announcements;
 }
 public sealed class HistorySeed { public int Days, TradesPerDay, RngSeed; }
 public sealed class MarketMakerSeed { public string UserId; public decimal Cash; public int Amount; }
@@ -751,3 +763,4 @@ public sealed class UserSeed
     public List<int> Watch;
 }
 public sealed class HoldingSeed { public int ItemId, Amount; public decimal Cost; }
+public sealed class AnnouncementSeed { public string Date, Title, Text; }

@@ -1,7 +1,8 @@
 // Stand-in for the SybeLio trading server, which can't be had: it runs here so the client has
-// something to talk to. This file is the HTTP side (shared/protocol.md §1): HttpListener on
-// 127.0.0.1, service name from the query string, `k=v&k=v` body, the JSON envelope, and one log
-// line per request. Start: dotnet run --project stubs/ExchangeServer -- --port 8080
+// something to talk to. This file is the HTTP side: HttpListener on 127.0.0.1, service name from
+// the query string, a form-encoded `k=v&k=v` body, the JSON envelope {ret, data, msg}, the plain
+// HTML pages (product detail, announcements), and one log line per request.
+// Start: dotnet run --project stubs/ExchangeServer -- --port 8080
 using System.Globalization;
 using System.Net;
 using System.Text;
@@ -43,6 +44,12 @@ static class Program
                 string html = exchange.ItemPage(path.Substring("/item/".Length));
                 Write(ctx, html == null ? 404 : 200, html ?? "<html><body>not found</body></html>", "text/html; charset=utf-8");
                 Console.WriteLine($"{DateTime.Now:HH:mm:ss} GET {path} {(html == null ? 404 : 200)}");
+                return;
+            }
+            if (path == "/index.php")
+            {
+                Write(ctx, 200, exchange.NoticePage(), "text/html; charset=utf-8");
+                Console.WriteLine($"{DateTime.Now:HH:mm:ss} GET {path} 200");
                 return;
             }
             string service = ctx.Request.QueryString["service"] ?? "";
