@@ -24,9 +24,7 @@ namespace ImageOfStock
 		{
 			public int Weight;
 			public string Title = "";
-			public IntervalType Interval = IntervalType.Day;
 			public int Digit = 2;
-			public double Tick;
 			public string[] YScaleFields;
 		}
 
@@ -36,7 +34,6 @@ namespace ImageOfStock
 			public Kind Kind;
 			public int PanelId;
 			public string[] Fields;   // fields drawn and scaled; OPEN/HIGH/LOW/CLOSE for candles
-			public string[] Inputs = new string[0];   // recorded indicator inputs, never read
 			public string Link;       // series a histogram takes its up/down colour from
 			public Color UpColor = Color.Red;
 			public Color DownColor = Color.Green;
@@ -100,12 +97,12 @@ namespace ImageOfStock
 
 		public void YMBuySellSignal(int panelId, string candleName, string buyField, string sourceField, string sellField, string compareField)
 		{
-			series.Add(new Series { Name = candleName + ":signal", Kind = Kind.Line, PanelId = panelId, Fields = new[] { buyField, sellField }, Inputs = new[] { sourceField, compareField } });
+			series.Add(new Series { Name = candleName + ":signal", Kind = Kind.Line, PanelId = panelId, Fields = new[] { buyField, sellField } });
 		}
 
 		public void AddBollingerBands(string midField, string upField, string downField, string closeField, int period, int sigma, int panelId)
 		{
-			series.Add(new Series { Name = midField, Kind = Kind.Line, PanelId = panelId, Fields = new[] { midField, upField, downField }, Inputs = new[] { closeField } });
+			series.Add(new Series { Name = midField, Kind = Kind.Line, PanelId = panelId, Fields = new[] { midField, upField, downField } });
 		}
 
 		public void SetYScaleField(int panelId, string[] fields)
@@ -133,7 +130,7 @@ namespace ImageOfStock
 
 		public void AddSimpleMovingAverage(string name, string title, string field, int period, int panelId)
 		{
-			series.Add(new Series { Name = name, Kind = Kind.Line, PanelId = panelId, Fields = new[] { name }, Inputs = new[] { field }, UpColor = Color.White });
+			series.Add(new Series { Name = name, Kind = Kind.Line, PanelId = panelId, Fields = new[] { name }, UpColor = Color.White });
 		}
 
 		public void SetTrendLineStyle(string name, Color upColor, Color downColor, int lineWidth, DashStyle dashStyle)
@@ -146,7 +143,7 @@ namespace ImageOfStock
 
 		public void SetTick(int panelId, double tick)
 		{
-			if (panels.TryGetValue(panelId, out Panel p)) p.Tick = tick;
+			// The stand-in's axes do not use the price step.
 		}
 
 		public void SetDigit(int panelId, int digit)
@@ -156,12 +153,12 @@ namespace ImageOfStock
 
 		public void AddStochasticOscillator(string kField, string dField, string jField, int period, string closeField, string highField, string lowField, int panelId)
 		{
-			series.Add(new Series { Name = kField, Kind = Kind.Line, PanelId = panelId, Fields = new[] { kField, dField, jField }, Inputs = new[] { closeField, highField, lowField } });
+			series.Add(new Series { Name = kField, Kind = Kind.Line, PanelId = panelId, Fields = new[] { kField, dField, jField } });
 		}
 
 		public void AddMacd(string macdField, string diffField, string deaField, string closeField, int longCycle, int shortCycle, int signalPeriod, int panelId)
 		{
-			series.Add(new Series { Name = macdField, Kind = Kind.Line, PanelId = panelId, Fields = new[] { macdField, diffField, deaField }, Inputs = new[] { closeField } });
+			series.Add(new Series { Name = macdField, Kind = Kind.Line, PanelId = panelId, Fields = new[] { macdField, diffField, deaField } });
 		}
 
 		public void AddHourline(string name, string priceField, string avgPriceField, string highPriceField, string lowPriceField, int panelId, bool displayTitleField)
@@ -176,7 +173,7 @@ namespace ImageOfStock
 
 		public void SetIntervalType(int panelId, IntervalType intervalType)
 		{
-			if (panels.TryGetValue(panelId, out Panel p)) p.Interval = intervalType;
+			// The stand-in's time axis does not depend on the period.
 		}
 
 		public void RefreshGraph()
