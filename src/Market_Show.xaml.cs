@@ -25,14 +25,17 @@ namespace SybeLio
 
 
         /// <summary>
-        /// Both context menus use this handler, but it always reads the selection of the watch list
-        /// grid. With nothing selected, the null access throws and the catch hides it.
+        /// Both context menus use this handler. From the full product list it deletes the watch list
+        /// entry of the selected product, found by its shown code. With nothing to delete, the null
+        /// access throws and the catch says the delete failed.
         /// </summary>
         private void item_Click(object sender, RoutedEventArgs e)
         {
             try
             {
-                Self_Picking ord_product = (Self_Picking)this.Lst_Position.SelectedItem;
+                Self_Picking ord_product = sender == item1
+                    ? ((App)Application.Current).product_self_picking_list.FirstOrDefault(p => p.item_id_show == ((product_detail_list)this.Lst_Positiona.SelectedItem).main_3)
+                    : (Self_Picking)this.Lst_Position.SelectedItem;
                 string use_id = ord_product.self_picking_id;
                 if (!((App)Application.Current).IsUserLogin)
                 {
@@ -81,7 +84,7 @@ namespace SybeLio
             }
             catch
             {
-
+                MessageBox.Show("删除自选失败");
             }
         }
 

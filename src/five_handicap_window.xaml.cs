@@ -38,14 +38,14 @@ namespace SybeLio
         /// <summary>
         /// Converts a Unix timestamp in seconds to local time. Appending seven zeros multiplies the
         /// seconds by 10^7, which gives 100-ns ticks. For example, "60" becomes 600000000 ticks,
-        /// which is one minute after the local epoch.
+        /// which is one minute after the epoch.
         /// </summary>
         private DateTime StampToDateTime(string timeStamp)
         {
-            DateTime dateTimeStart = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
+            DateTime dateTimeStart = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
              long   lTime = long.Parse(timeStamp + "0000000");
             TimeSpan toNow = new TimeSpan(lTime);
-            return dateTimeStart.Add(toNow);
+            return dateTimeStart.Add(toNow).ToLocalTime();
         }
 
 
@@ -150,12 +150,18 @@ namespace SybeLio
                     }
                     else
                     {
+                        // The poll waits while the box is open, so a lasting refusal shows one box
+                        // at a time instead of one per tick.
+                        trad_lisr.Stop();
                         MessageBox.Show(stuff["data"]["msg"].ToString());
+                        trad_lisr.Start();
                     }
                 }
                 else
                 {
+                    trad_lisr.Stop();
                     MessageBox.Show(stuff["msg"].ToString());
+                    trad_lisr.Start();
 
                 }
 

@@ -363,7 +363,9 @@ namespace SybeLio
 
             catch
             {
-
+                // A record that fails to parse ends the load; the count follows the rows that
+                // were added, so later walks stay inside product_list and keylinedatalist.
+                (Application.Current as App).product_type_num = (Application.Current as App).product_list.Count;
             }
 
 
@@ -417,7 +419,7 @@ namespace SybeLio
                      
                         (Application.Current as App).product_list1.Clear();
                         (Application.Current as App).product_list2.Clear();
-                        for (var i = 0; i < in_product_num; i++)
+                        for (var i = 0; i < in_product_num && i < (Application.Current as App).product_list.Count; i++)
                         {
                             (Application.Current as App).product_list[i].main_1 = (i + 1).ToString();
                             (Application.Current as App).product_list[i].main_2 = values["data"]["info"][i]["main_2"].ToString();
@@ -473,7 +475,7 @@ namespace SybeLio
                             (Application.Current as App).product_list[i].extend_24 = values["data"]["info"][i]["extend_24"].ToString();
                             (Application.Current as App).product_list[i].extend_25 = values["data"]["info"][i]["extend_25"].ToString();
                             (Application.Current as App).product_list[i].extend_26 = values["data"]["info"][i]["extend_26"].ToString();
-                            (Application.Current as App).product_list[i].extend_27 = values["data"]["info"][i]["extend_27"].ToString();
+                            (Application.Current as App).product_list[i].extend_27 = values["data"]["info"][i]["extend_27"].ToString() + "万";
                             (Application.Current as App).product_list[i].extend_28 = values["data"]["info"][i]["extend_28"].ToString();
 
                             (Application.Current as App).product_list[i].index_1 = values["data"]["info"][i]["index_1"].ToString();
@@ -555,12 +557,18 @@ namespace SybeLio
                     }
                     else
                     {
+                        // The poll waits while the box is open, so a lasting refusal shows one box
+                        // at a time instead of one per tick.
+                        ShowMarketinfo.Stop();
                         MessageBox.Show(values["data"]["msg"].ToString());
+                        ShowMarketinfo.Start();
                     }
                 }
                 else
                 {
+                    ShowMarketinfo.Stop();
                     MessageBox.Show(values["msg"].ToString());
+                    ShowMarketinfo.Start();
                 }
 
 
@@ -654,7 +662,9 @@ namespace SybeLio
                     }
                     else
                     {
+                        ShowMarketinfo.Stop();
                         MessageBox.Show(selfpickingvalues["msg"].ToString());
+                        ShowMarketinfo.Start();
                     }
 
 
@@ -797,9 +807,9 @@ namespace SybeLio
         private DateTime StampToDateTime(string timeStamp)
         {
 
-            // The epoch is converted to local time once, so every stamp shares the same local
-            // offset.
-            DateTime origin_time = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
+            // The sum is taken in UTC and converted to local time, so each stamp gets the offset
+            // of its own date.
+            DateTime origin_time = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
             // The stamp is whole seconds since 1970; appending seven zeros turns it into
             // 100-nanosecond ticks without arithmetic, so "1500000000" becomes 15000000000000000
@@ -807,7 +817,7 @@ namespace SybeLio
             // times too far ahead.
             long lTime = long.Parse(timeStamp + "0000000");
             TimeSpan toNow = new TimeSpan(lTime);
-            return origin_time.Add(toNow);
+            return origin_time.Add(toNow).ToLocalTime();
         }
         public void gettradhistorylist(SybeLio.model.All_Message_With_Keyline keylinelist, int inproductid)
         {
@@ -1235,11 +1245,11 @@ namespace SybeLio
             Console.WriteLine(postString.ToString());
           
             var resultString = ph.PostHttp(service_urlString, postString.ToString());
+            resultString = ph.ConvertJsonString(resultString);
             if (resultString == "")
             {
                 return;
             }
-            resultString = ph.ConvertJsonString(resultString);
             var values = (JObject)JsonConvert.DeserializeObject(resultString);
             if (values["ret"].ToString() == "200")
             {

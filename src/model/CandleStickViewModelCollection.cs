@@ -7,13 +7,11 @@ namespace SybeLio.model
     public class CandleStickViewModelCollection : ObservableCollection<CandleStickViewModel>
     {
         /// <summary>
-        /// Only assigned, never read for coloring; while null it marks that no candle has been
-        /// offered yet.
+        /// Only assigned, never read for coloring.
         /// </summary>
         private CandleStickViewModel _previousCandle;
         /// <summary>
-        /// Every instance starts with this fixed sample series. The first candle is swallowed by
-        /// Add, so only 20 of the 21 end up in the collection.
+        /// Every instance starts with this fixed sample series of 21 candles.
         /// </summary>
         public CandleStickViewModelCollection()
         {
@@ -47,12 +45,10 @@ namespace SybeLio.model
         public new void Add(CandleStickViewModel currentCandle)
         {
             // This hides rather than overrides Collection.Add, so calls through an
-            // ObservableCollection or IList reference skip both the coloring and the first-candle
-            // skip. The first candle ever passed is held but never added.
+            // ObservableCollection or IList reference skip the coloring.
             if (this._previousCandle == null)
             {
                 this._previousCandle = currentCandle;
-                return;
             }           
             // Rising candles (Open < Close) are red; falling and flat ones are green, e.g. open
             // 26, close 26 is green.

@@ -73,15 +73,15 @@ namespace SybeLio.view
 
 		/// <summary>
 		/// Turns a Unix time in whole seconds into local time. Seven appended zeros multiply by
-		/// 10^7, giving 100 ns ticks; "60" becomes 600000000 ticks, one minute after the local-time
+		/// 10^7, giving 100 ns ticks; "60" becomes 600000000 ticks, one minute after the
 		/// epoch. A non-numeric or fractional value makes long.Parse throw.
 		/// </summary>
 		private DateTime StampToDateTime(string timeStamp)
 		{
-			DateTime dateTimeStart = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
+			DateTime dateTimeStart = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 			long lTime = long.Parse(timeStamp + "0000000");
 			TimeSpan toNow = new TimeSpan(lTime);
-			DateTime dateTimeResult = dateTimeStart.Add(toNow);
+			DateTime dateTimeResult = dateTimeStart.Add(toNow).ToLocalTime();
 			return dateTimeResult;
 		}
 
@@ -115,7 +115,7 @@ namespace SybeLio.view
 			}
 			Newtonsoft.Json.Linq.JObject jo = (Newtonsoft.Json.Linq.JObject)JsonConvert.DeserializeObject(PostUrl);
 			// ret "200" and data.code "0" both mean success; any other value shows the server
-			// message in a modal box on every tick.
+			// message in a modal box, and the poll waits until it is closed.
 			if (jo["ret"].ToString() == "200")
 			{
 				if (jo["data"]["code"].ToString() == "0")
@@ -143,12 +143,16 @@ namespace SybeLio.view
 				}
 				else
 				{
+					tradchengjiaomingxi.Stop();
 					MessageBox.Show(jo["data"]["msg"].ToString());
+					tradchengjiaomingxi.Start();
 				}
 			}
 			else
 			{
+				tradchengjiaomingxi.Stop();
 				MessageBox.Show(jo["msg"].ToString());
+				tradchengjiaomingxi.Start();
 			}
 		}
 
@@ -230,12 +234,16 @@ namespace SybeLio.view
 				}
 				else
 				{
+					tradprice_message.Stop();
 					MessageBox.Show(jo["data"]["msg"].ToString());
+					tradprice_message.Start();
 				}
 			}
 			else
 			{
+				tradprice_message.Stop();
 				MessageBox.Show(jo["msg"].ToString());
+				tradprice_message.Start();
 			}
 		}
 
@@ -575,7 +583,7 @@ namespace SybeLio.view
 				break;
 			}
 			DayLineChart.RefreshGraph();
-			for (int i = 0; i < CandleStickList.Count - 1; i++)
+			for (int i = 0; i < CandleStickList.Count; i++)
 			{
 				int Xyear = 1970;
 				int Xmonth = 1;
@@ -661,7 +669,7 @@ namespace SybeLio.view
 			hourlinechart.SetIntervalType(hourPanelID, ChartGraph.IntervalType.Min);
 			hourlinechart.SetIntervalType(volumePanelID, ChartGraph.IntervalType.Min);
 			hourlinechart.RefreshGraph();
-			for (int i = 0; i < CandleStickList.Count - 1; i++)
+			for (int i = 0; i < CandleStickList.Count; i++)
 			{
 				int Xyear = 1970;
 				int Xmonth = 1;
