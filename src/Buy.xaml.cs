@@ -336,8 +336,8 @@ namespace SybeLio
         }
 
         /// <summary>
-        /// Recomputes the affordable quantity on every keystroke in the price box. Unlike the
-        /// refresh path, it accepts decimal prices here because double.Parse handles them.
+        /// Recomputes the affordable quantity on every keystroke in the price box. Like the
+        /// refresh path, it accepts decimal prices.
         /// </summary>
         private void product_price_TextChanged(object sender, TextChangedEventArgs e)
         {

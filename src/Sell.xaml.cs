@@ -252,9 +252,11 @@ namespace SybeLio
             {
                 return;
             }
-            // Throws while canbuy_num still shows its initial "-", or after a lookup that failed
-            // and left it unset.
-            ulong num = ulong.Parse(canbuy_num.Content.ToString());
+            // Does nothing while canbuy_num still shows its initial "-", or after a lookup that
+            // failed and left it unset.
+            ulong num;
+            if (!ulong.TryParse(canbuy_num.Content.ToString(), out num))
+                return;
             product_num.Text = (num / 2).ToString();
         }
 
@@ -264,7 +266,9 @@ namespace SybeLio
             {
                 return;
             }
-            ulong num = ulong.Parse(canbuy_num.Content.ToString());
+            ulong num;
+            if (!ulong.TryParse(canbuy_num.Content.ToString(), out num))
+                return;
             product_num.Text = (num / 3).ToString();
         }
 
@@ -274,7 +278,9 @@ namespace SybeLio
             {
                 return;
             }
-            ulong num = ulong.Parse(canbuy_num.Content.ToString());
+            ulong num;
+            if (!ulong.TryParse(canbuy_num.Content.ToString(), out num))
+                return;
             product_num.Text = (num / 4).ToString();
         }
 
@@ -284,7 +290,9 @@ namespace SybeLio
             {
                 return;
             }
-            ulong num = ulong.Parse(canbuy_num.Content.ToString());
+            ulong num;
+            if (!ulong.TryParse(canbuy_num.Content.ToString(), out num))
+                return;
             product_num.Text = (num / 5).ToString();
         }
 

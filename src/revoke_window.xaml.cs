@@ -18,14 +18,14 @@ namespace SybeLio
     {
         /// <summary>
         /// Seconds to ticks by appending seven zeros, e.g. "3600" becomes 36000000000 ticks, one
-        /// hour after the local-time epoch. Non-numeric input throws.
+        /// hour after the epoch. Non-numeric input throws.
         /// </summary>
         private DateTime StampToDateTime(String timeStamp)
         {
-            DateTime dtstart = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1));
+            DateTime dtstart = new System.DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
             long lTime = long.Parse(timeStamp + "0000000");
             TimeSpan toNow = new TimeSpan(lTime);
-            return dtstart.Add(toNow);
+            return dtstart.Add(toNow).ToLocalTime();
         }
         public delegate void NextPrimeDelegate();
         /// <summary>
@@ -45,12 +45,14 @@ namespace SybeLio
                 string service = "Commission.ShowList";
                 string url = (System.Windows.Application.Current as App).getip() + "service=" + service;
                 string uid = (System.Windows.Application.Current as App).user_id;
-                int hour = DateTime.UtcNow.Hour;
-                int minute = DateTime.UtcNow.Minute;
-                int second = DateTime.UtcNow.Second;
+                // One reading of the clock, so the parts below come from the same moment.
+                DateTime now = DateTime.UtcNow;
+                int hour = now.Hour;
+                int minute = now.Minute;
+                int second = now.Second;
                 // The start is 1970-01-01 at the current UTC hour, minute and second, so
                 // start_time is whole days times 86400 plus a rounded sub-second part.
-                TimeSpan ts1 = DateTime.UtcNow - new DateTime(1970, 1, 1, hour, minute, second, 0);
+                TimeSpan ts1 = now - new DateTime(1970, 1, 1, hour, minute, second, 0);
                 string start_time = Convert.ToInt64(ts1.TotalSeconds).ToString();
                 // The MD5 input is service, start_time, token, then user id. The server must see
                 // the same order.
@@ -117,14 +119,12 @@ namespace SybeLio
                     }
                     else
                     {
-                        // Here a server-side refusal is only written to the console, while a
-                        // thrown exception shows a message box.
-                        Console.WriteLine(jo2["data"]["msg"].ToString());
+                        MessageBox.Show(jo2["data"]["msg"].ToString());
                     }
                 }
                 else
                 {
-                    Console.WriteLine(jo2["msg"].ToString());
+                    MessageBox.Show(jo2["msg"].ToString());
                 }
             }
             catch
@@ -175,35 +175,42 @@ namespace SybeLio
             str2.Append("&token=" + (System.Windows.Application.Current as App).token);
             str2.Append("&id=" + id);
 
-            // This request runs synchronously on the UI thread, and unlike the list loader no
-            // exception is caught here.
-            string output = post.PostHttp(url, str2.ToString());
-            output = post.ConvertJsonString(output);
-
-            JObject jo2 = (JObject)JsonConvert.DeserializeObject(output);
-            if (jo2["ret"].ToString() == "200")
+            // This request runs synchronously on the UI thread. No reply, or one that is not the
+            // expected JSON, shows that the cancel failed.
+            try
             {
-                if (jo2["data"]["code"].ToString() == "0")
+                string output = post.PostHttp(url, str2.ToString());
+                output = post.ConvertJsonString(output);
+
+                JObject jo2 = (JObject)JsonConvert.DeserializeObject(output);
+                if (jo2["ret"].ToString() == "200")
                 {
-                    // Rows leave the list only after the server returns code "0". A refused cancel
-                    // keeps the row.
-                    for (int i = 0; i < Revokeorderlist.Count; i++)
+                    if (jo2["data"]["code"].ToString() == "0")
                     {
-                        if (Revokeorderlist[i].str_id == id)
+                        // Rows leave the list only after the server returns code "0". A refused cancel
+                        // keeps the row.
+                        for (int i = 0; i < Revokeorderlist.Count; i++)
                         {
-                            Revokeorderlist.Remove(Revokeorderlist[i]);
+                            if (Revokeorderlist[i].str_id == id)
+                            {
+                                Revokeorderlist.Remove(Revokeorderlist[i]);
+                            }
                         }
+                        MessageBox.Show("成功");
                     }
-                    MessageBox.Show("成功");
+                    else
+                    {
+                        MessageBox.Show(jo2["data"]["msg"].ToString());
+                    }
                 }
                 else
                 {
-                    MessageBox.Show(jo2["data"]["msg"].ToString());
+                    MessageBox.Show(jo2["msg"].ToString());
                 }
             }
-            else
+            catch
             {
-                MessageBox.Show(jo2["msg"].ToString());
+                MessageBox.Show("撤单失败");
             }
         }
 

@@ -153,12 +153,11 @@ namespace SybeLio
             {
 
                 String retcode = stu["data"]["code"].ToString();
-                // The count is read before the code is checked, so a reply without data.data
-                // throws even when the code signals an error.
-                int select_listnum = stu["data"]["data"].Count();
 
                 if (retcode == "0")
                 {
+                    // Read only on success, so a refusal without data.data shows its message.
+                    int select_listnum = stu["data"]["data"].Count();
 
                     String total_assets = stu["data"]["total_assets"].ToString();
                     String market_value = stu["data"]["market_value"].ToString();
@@ -357,15 +356,15 @@ namespace SybeLio
         /// <summary>
         /// Converts a Unix timestamp in whole seconds to local time. Appending seven zeros
         /// multiplies by 10^7, turning seconds into 100-nanosecond ticks, so "1500000000" becomes
-        /// 15000000000000000 ticks, which is 1500000000 seconds added to the local-time epoch. A
+        /// 15000000000000000 ticks, which is 1500000000 seconds added to the epoch. A
         /// value with a fractional part or non-digits makes long.Parse throw.
         /// </summary>
         private DateTime StampToDateTime(string timeStamp)
         {
-            DateTime dtStart = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
+            DateTime dtStart = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
             long lTime = long.Parse(timeStamp + "0000000");
             TimeSpan toNow = new TimeSpan(lTime);
-            return dtStart.Add(toNow);
+            return dtStart.Add(toNow).ToLocalTime();
         }
         private void get_revoke_list()
         {
@@ -377,14 +376,16 @@ namespace SybeLio
                 String post = "Commission.ShowList";
                 String postUri = ((App)Application.Current).getip() + "service=" + post;
                 String user_id = ((App)Application.Current).user_id;
-                int now_hour = System.DateTime.UtcNow.Hour;
-                int now_minute = System.DateTime.UtcNow.Minute;
-                int now_second = System.DateTime.UtcNow.Second;
+                // One reading of the clock, so the parts below come from the same moment.
+                System.DateTime now = System.DateTime.UtcNow;
+                int now_hour = now.Hour;
+                int now_minute = now.Minute;
+                int now_second = now.Second;
                 // Subtracting a 1970-01-01 date that carries the current UTC hour, minute and
                 // second leaves whole days since the epoch plus any leftover milliseconds. At
                 // 13:45:10.4 UTC on day N the span is N*86400 seconds plus 0.4, so the value sent
                 // is roughly the start of the current UTC day in Unix seconds.
-                TimeSpan ts = System.DateTime.UtcNow - new DateTime(1970, 1, 1, now_hour, now_minute, now_second, 0);
+                TimeSpan ts = now - new DateTime(1970, 1, 1, now_hour, now_minute, now_second, 0);
                 // Convert.ToInt64 rounds rather than truncates, so leftover milliseconds of .5 or
                 // more push the value one second past midnight.
                 String temp_club_id = Convert.ToInt64(ts.TotalSeconds).ToString();
@@ -465,7 +466,7 @@ namespace SybeLio
             }
             catch
             {
-                Console.WriteLine("订单列表获取失败");
+                MessageBox.Show("订单列表获取失败");
             }
         }
 
@@ -659,20 +660,21 @@ namespace SybeLio
 
         private void price_add_Click(object sender, RoutedEventArgs e)
         {
-            if (product_price.Text.Length > 0)
+            // Text that is not a number leaves the price as it is.
+            if (double.TryParse(product_price.Text, out double typed))
             {
                 // Adding the float 0.01f adds about 0.0099999998. The "0.00" format rounds it
                 // back, so 1.23 becomes 1.24.
-                double fm = double.Parse(product_price.Text) + 0.01f;
+                double fm = typed + 0.01f;
                 product_price.Text = fm.ToString("0.00");
             }
         }
 
         private void price_cut_Click(object sender, RoutedEventArgs e)
         {
-            if (product_price.Text.Length > 0)
+            if (double.TryParse(product_price.Text, out double typed))
             {
-                double fm = double.Parse(product_price.Text) - 0.01f;
+                double fm = typed - 0.01f;
                 // The price never goes below 0.01: from 0.01 the step gives roughly 0, which is
                 // reset to 0.01.
                 if (fm < 0.0001f)
@@ -713,11 +715,11 @@ namespace SybeLio
 
         private void amount_add_Click(object sender, RoutedEventArgs e)
         {
-            if (product_num.Text.Length > 0)
+            // Text that is not a whole number leaves the amount as it is.
+            if (long.TryParse(product_num.Text, out long typed))
             {
-                long fm = long.Parse(product_num.Text) + 1;
-                // The result is clamped at 0, so typing "-5" and pressing + gives 0. Text that is
-                // not a number makes long.Parse throw.
+                long fm = typed + 1;
+                // The result is clamped at 0, so typing "-5" and pressing + gives 0.
                 if (fm < 0)
                 {
                     fm = 0;
@@ -729,10 +731,10 @@ namespace SybeLio
 
         private void amount_cut_Click(object sender, RoutedEventArgs e)
         {
-            if (product_num.Text.Length > 0)
+            if (long.TryParse(product_num.Text, out long typed))
             {
                 // The amount never goes below 0, so repeated presses at 0 keep it at 0.
-                long fm = long.Parse(product_num.Text) - 1;
+                long fm = typed - 1;
                 if (fm < 0)
                 {
                     fm = 0;

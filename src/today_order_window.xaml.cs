@@ -36,15 +36,15 @@ namespace SybeLio
         /// </summary>
         DateTime StampToDateTime(string timeStamp)
         {
-            DateTime dateTimeStart = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1)); 
+            DateTime dateTimeStart = new System.DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc); 
             long lTime = long.Parse(timeStamp + "0000000"); 
             TimeSpan toNow = new TimeSpan(lTime);
-            return dateTimeStart.Add(toNow);
+            return dateTimeStart.Add(toNow).ToLocalTime();
         }
 
         /// <summary>
-        /// Fetches the user's orders since today's UTC midnight into Revokeorderlist. Any failure
-        /// is swallowed, including a null response.
+        /// Fetches the user's orders since today's UTC midnight into Revokeorderlist. Any failure,
+        /// including no response, shows one failure message.
         /// </summary>
         private void get_revoke_list()
         {
@@ -55,13 +55,15 @@ namespace SybeLio
                 string url = (Application.Current as App).getip() + "service=" + str_service;
 
                 string user_id = (Application.Current as App).user_id;
-                int hour = DateTime.UtcNow.Hour;
-                int minute = DateTime.UtcNow.Minute;
-                int second = DateTime.UtcNow.Second;
+                // One reading of the clock, so the parts below come from the same moment.
+                DateTime now = DateTime.UtcNow;
+                int hour = now.Hour;
+                int minute = now.Minute;
+                int second = now.Second;
 
                 // Today's time of day cancels out, so the result is the seconds from the epoch to
                 // today's UTC midnight.
-                TimeSpan ts1 = DateTime.UtcNow - new DateTime(1970, 1, 1, hour, minute, second, 0);
+                TimeSpan ts1 = now - new DateTime(1970, 1, 1, hour, minute, second, 0);
                 Convert.ToInt64(ts1.TotalSeconds).ToString();
 
                 string str1 = Convert.ToInt64(ts1.TotalSeconds).ToString();
@@ -146,7 +148,7 @@ namespace SybeLio
             }
             catch
             {
-
+                MessageBox.Show("当日委托获取失败");
             }
         }
 

@@ -124,7 +124,7 @@ namespace SybeLio.view
             }
             catch
             {
-
+                MessageBox.Show("资金获取失败");
             }
         }
 
@@ -425,16 +425,16 @@ namespace SybeLio.view
         //时间戳转为C#格式时间
         private DateTime StampToDateTime(string timeStamp)
         {
-            // The epoch is converted to local time first, so adding the elapsed span yields a
-            // local clock time for display.
-            DateTime dateTimeStart = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1)); // 当地时区
+            // The elapsed span is added to the UTC epoch, and the sum is converted to a local
+            // clock time for display.
+            DateTime dateTimeStart = new System.DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
             // The stamp is in seconds. Appending seven zeros multiplies it by 10^7 to turn it into
             // 100-nanosecond ticks for TimeSpan. Example: "60" becomes 600000000 ticks, which is
             // 60 seconds. The input must be digits only, or long.Parse throws.
             long lTime = long.Parse(timeStamp + "0000000");
             TimeSpan toNow = new TimeSpan(lTime);
 
-            return dateTimeStart.Add(toNow);
+            return dateTimeStart.Add(toNow).ToLocalTime();
         }
 
         private void get_revoke_list()
@@ -446,18 +446,18 @@ namespace SybeLio.view
                 string url = (System.Windows.Application.Current as App).getip() + "service=" + service;
                 string user_id = (System.Windows.Application.Current as App).user_id;
 
-                // Each UtcNow read is separate, so a call that crosses a second or minute boundary
-                // can mix parts from two moments.
-                int hour = System.DateTime.UtcNow.Hour;
-                int minute = System.DateTime.UtcNow.Minute;
-                int second = System.DateTime.UtcNow.Second;
+                // One reading of the clock, so the parts below come from the same moment.
+                System.DateTime now = System.DateTime.UtcNow;
+                int hour = now.Hour;
+                int minute = now.Minute;
+                int second = now.Second;
 
                 // The epoch built here uses the current UTC hour, minute and second. The
                 // difference is therefore the whole days since 1970 with no time of day, so "time"
                 // is the UTC midnight of today in seconds. For example, at 15:30:10 UTC the result
                 // is the stamp of 00:00:00 UTC today. This is what limits the list to today's
                 // orders.
-                TimeSpan ts = System.DateTime.UtcNow - new System.DateTime(1970, 1, 1, hour, minute, second, 0);
+                TimeSpan ts = now - new System.DateTime(1970, 1, 1, hour, minute, second, 0);
                 string time = Convert.ToInt64(ts.TotalSeconds).ToString();
 
 
@@ -540,7 +540,7 @@ namespace SybeLio.view
             }
             catch
             {
-                Console.WriteLine("订单列表获取失败");
+                MessageBox.Show("订单列表获取失败");
             }
         }
 
@@ -731,20 +731,21 @@ namespace SybeLio.view
 
         private void price_add_Click(object sender, RoutedEventArgs e)
         {
-            if (product_price.Text.Length > 0)
+            // Text that is not a number leaves the price as it is.
+            if (double.TryParse(product_price.Text, out double typed))
             {
                 // Steps by one cent. Formatting to two decimals also absorbs the float error of
                 // 0.01f.
-                double price = double.Parse(product_price.Text) + 0.01f;
+                double price = typed + 0.01f;
                 product_price.Text = price.ToString("0.00");
             }
         }
 
         private void price_cut_Click(object sender, RoutedEventArgs e)
         {
-            if (product_price.Text.Length > 0)
+            if (double.TryParse(product_price.Text, out double typed))
             {
-                double price = double.Parse(product_price.Text) - 0.01f;
+                double price = typed - 0.01f;
                 // Any result below 0.0001 is clamped to 0.01, so decrementing never produces a
                 // zero or negative price.
                 if (price < 0.0001f)
@@ -789,9 +790,10 @@ namespace SybeLio.view
 
         private void amount_add_Click(object sender, RoutedEventArgs e)
         {
-            if (product_num.Text.Length > 0)
+            // Text that is not a whole number leaves the amount as it is.
+            if (long.TryParse(product_num.Text, out long typed))
             {
-                long num = long.Parse(product_num.Text) + 1;
+                long num = typed + 1;
                 // Guards against the increment wrapping past long.MaxValue into negative values.
                 if (num < 0)
                 {
@@ -803,10 +805,10 @@ namespace SybeLio.view
 
         private void amount_cut_Click(object sender, RoutedEventArgs e)
         {
-            if (product_num.Text.Length > 0)
+            if (long.TryParse(product_num.Text, out long typed))
             {
                 // Decrementing stops at zero instead of going negative.
-                long num = long.Parse(product_num.Text) - 1;
+                long num = typed - 1;
                 if (num < 0)
                 {
                     num = 0;

@@ -53,6 +53,10 @@ namespace SybeLio.view
 
             string ret_result = post_money.PostHttp(url, PostData.ToString());
             ret_result = post_money.ConvertJsonString(ret_result);
+            if (ret_result == "")
+            {
+                return;
+            }
             JObject jb = (JObject)JsonConvert.DeserializeObject(ret_result);
 
             if (jb["ret"].ToString() == "200")
@@ -79,15 +83,15 @@ namespace SybeLio.view
 
         private DateTime StampToDateTime(string timeStamp)
         {
-            // The epoch is converted to local time first, so the result is a local wall-clock time
-            // rather than UTC.
-            DateTime dateTimeStart = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1)); // 当地时区
+            // The sum is converted from UTC, so the result is a local wall-clock time with the
+            // offset of its own date.
+            DateTime dateTimeStart = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
             // Appending seven zeros turns a Unix timestamp in seconds into 100-nanosecond ticks,
             // the unit TimeSpan takes. For example, "1500000000" becomes 15000000000000000 ticks,
-            // which is 1500000000 seconds added to the local-time epoch.
+            // which is 1500000000 seconds added to the epoch.
             long lTime = long.Parse(timeStamp + "0000000");
             TimeSpan toNow = new TimeSpan(lTime);
-            return dateTimeStart.Add(toNow);
+            return dateTimeStart.Add(toNow).ToLocalTime();
         }
 
         public void getburie_list()
@@ -118,9 +122,10 @@ namespace SybeLio.view
                 if (jb["ret"].ToString() == "200")
                 {
                     string code = jb["data"]["code"].ToString();
-                    int len = jb["data"]["data"].Count();
                     if (code == "0")
                     {
+                        // Read only on success, so a refusal without data.data shows its message.
+                        int len = jb["data"]["data"].Count();
                         // The collection is cleared and refilled in place, so the grid bound to it
                         // sees the changes without a new source.
                         BuriedList.Clear();
@@ -177,6 +182,7 @@ namespace SybeLio.view
             }
             catch
             {
+                MessageBox.Show("挂单列表获取失败");
             }
 
         }
@@ -252,6 +258,10 @@ namespace SybeLio.view
 
             string ret_result = post_buy.PostHttp(url, PostData.ToString());
             ret_result = post_buy.ConvertJsonString(ret_result);
+            if (ret_result == "")
+            {
+                return;
+            }
             JObject jb = (JObject)JsonConvert.DeserializeObject(ret_result);
 
             if (jb["ret"].ToString() == "200")
@@ -438,6 +448,10 @@ namespace SybeLio.view
 
             string ret_result = post_cancel.PostHttp(url, PostData.ToString());
             ret_result = post_cancel.ConvertJsonString(ret_result);
+            if (ret_result == "")
+            {
+                return;
+            }
             JObject jb = (JObject)JsonConvert.DeserializeObject(ret_result);
 
             if (jb["ret"].ToString() == "200")
@@ -507,6 +521,10 @@ namespace SybeLio.view
             string ret_result = post_cancel.PostHttp(url, PostData.ToString());
             ret_result = post_cancel.ConvertJsonString(ret_result);
             Console.Write(ret_result);
+            if (ret_result == "")
+            {
+                return;
+            }
             JObject jb = (JObject)JsonConvert.DeserializeObject(ret_result);
 
             if (jb["ret"].ToString() == "200")
@@ -586,12 +604,13 @@ namespace SybeLio.view
 
         private void price_add_Click(object sender, RoutedEventArgs e)
         {
-            if (product_price.Text.Length > 0)
+            // Text that is not a number leaves the price as it is.
+            if (double.TryParse(product_price.Text, out double typed))
             {
                 double num;
                 // 0.01f is a float slightly below 0.01, so the raw sum is not exact. Formatting
                 // with "0.00" rounds it, e.g. 9.99 + 0.01f shows "10.00".
-                num = double.Parse(product_price.Text) + 0.01f;
+                num = typed + 0.01f;
                 product_price.Text = num.ToString("0.00");
 
             }
@@ -764,9 +783,9 @@ namespace SybeLio.view
 
         private void price_cut_Click(object sender, RoutedEventArgs e)
         {
-            if (product_price.Text.Length > 0)
+            if (double.TryParse(product_price.Text, out double typed))
             {
-                double num = double.Parse(product_price.Text) - 0.01f;
+                double num = typed - 0.01f;
                 // The price never steps below 0.01. Anything that would drop under 0.0001 is reset
                 // to 0.01.
                 if (num < 0.0001f)
@@ -807,10 +826,11 @@ namespace SybeLio.view
 
         private void amount_add_Click(object sender, RoutedEventArgs e)
         {
-            if (product_num.Text.Length > 0)
+            // Text that is not a whole number leaves the amount as it is.
+            if (long.TryParse(product_num.Text, out long typed))
             {
                 long i;
-                i = long.Parse(product_num.Text) + 1;
+                i = typed + 1;
                 // Quantity is clamped so it never goes below zero.
                 if (i < 0)
                 {
@@ -824,10 +844,10 @@ namespace SybeLio.view
 
         private void amount_cut_Click(object sender, RoutedEventArgs e)
         {
-            if (product_num.Text.Length > 0)
+            if (long.TryParse(product_num.Text, out long typed))
             {
                 long i;
-                i = long.Parse(product_num.Text) - 1;
+                i = typed - 1;
                 // Decrementing from 0 yields -1, which is clamped back to 0.
                 if (i < 0)
                 {
