@@ -45,17 +45,20 @@ namespace SybeLio
             paraUrlCoded.Append("&token=" + ((App)Application.Current).token);
             string result = postHper.PostHttp(URIMETHOD, paraUrlCoded.ToString());
             result = postHper.ConvertJsonString(result);
+            if (result == "")
+            {
+                return;
+            }
             JObject jo = (JObject)JsonConvert.DeserializeObject(result);
             // Two levels of status: "ret" of 200 means the request was handled, and data.code of
             // "0" means the operation succeeded. Each failure level shows its own msg.
             if (jo["ret"].ToString() == "200")
             {
                 var ret_data_code = jo["data"]["code"].ToString();//0为正常 其它为失败
-                // Count is taken before the code check; if data.data is absent this line throws
-                // before any error message can be shown.
-                var ret_data_data_num = jo["data"]["data"].Count();
                 if (ret_data_code == "0")
                 {
+                    // Read only on success, so a refusal without data.data shows its message.
+                    var ret_data_data_num = jo["data"]["data"].Count();
                     var total_assets = jo["data"]["total_assets"].ToString();
                     var market_value = jo["data"]["market_value"].ToString();
                     var fund = jo["data"]["fund"].ToString();

@@ -28,14 +28,14 @@ namespace SybeLio
         private DateTime StampToDateTime(String timeStamp)
         {
 
-            DateTime dateTimeStart = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
+            DateTime dateTimeStart = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
             long lTime = long.Parse(timeStamp + "0000000");
             TimeSpan toNow = new TimeSpan(lTime);
-            return dateTimeStart.Add(toNow);
+            return dateTimeStart.Add(toNow).ToLocalTime();
         }
         /// <summary>
-        /// Queries completed trades between the two picked dates. Any exception is swallowed, so a
-        /// failure leaves the grid empty or unchanged with no message.
+        /// Queries completed trades between the two picked dates. Any exception shows one failure
+        /// message.
         /// </summary>
         private void get_revoke_list()
         {
@@ -49,18 +49,22 @@ namespace SybeLio
                 DateTime beginDate;
                 DateTime endDate;
 
-                // A null SelectedDate converts to DateTime.MinValue, which gives a large negative
-                // start time.
+                // Both dates are needed; a cleared picker sends nothing.
+                if (this.datepicker1.SelectedDate == null || this.datepicker2.SelectedDate == null)
+                {
+                    MessageBox.Show("请选择日期");
+                    return;
+                }
                 beginDate = Convert.ToDateTime(this.datepicker1.SelectedDate);
                 endDate = Convert.ToDateTime(this.datepicker2.SelectedDate);
                 // The end date moves forward one day so trades on the last chosen day are
                 // included; picking the same day for both gives a 24-hour range.
                 endDate = endDate.AddDays(1);
 
-                // Picked dates are local midnights but are measured from the 1970 epoch with no
-                // time zone conversion, so the seconds sent are offset by the local UTC offset.
-                TimeSpan startSpan = beginDate - new DateTime(1970, 1, 1, 0, 0, 0, 0);
-                TimeSpan endSpan = endDate - new DateTime(1970, 1, 1, 0, 0, 0, 0);
+                // Picked dates are local midnights; they are turned into UTC before being measured
+                // from the 1970 epoch, so the seconds sent are those of the local day.
+                TimeSpan startSpan = beginDate.ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, 0);
+                TimeSpan endSpan = endDate.ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, 0);
 
                 var start_time1 = Convert.ToInt64(startSpan.TotalSeconds).ToString();
                 var end_time1 = Convert.ToInt64(endSpan.TotalSeconds).ToString();
@@ -160,7 +164,7 @@ namespace SybeLio
             }
             catch
             {
-
+                MessageBox.Show("历史成交获取失败");
             }
 
         }

@@ -80,55 +80,62 @@ namespace SybeLio
             StringBuilder sb = new StringBuilder();
 
             Console.WriteLine(strOrgCmdtext);
-            // Values are appended without URL encoding, so an '&' or '=' typed into a field splits
-            // the body differently from what was signed.
+            // Typed values are URL-encoded in the body, so an '&' or '=' in a field reaches the
+            // server as the same text that was signed.
             sb.Append("sign=" + strOrgCmdtext);
-            sb.Append("&open_bank_name=" + bank_type.Text);
-            sb.Append("&card_no=" + ban_id.Text);
-            sb.Append("&realname=" + realname);
-            sb.Append("&mobile=" + mobile);
-            sb.Append("&phone=" + phone);
-            sb.Append("&email=" + email);
-            sb.Append("&address=" + paddress);
-            sb.Append("&id_type=" + idtype);
-            sb.Append("&id_no=" + idno);
-            sb.Append("&id_addr=" + idaddr);
+            sb.Append("&open_bank_name=" + Uri.EscapeDataString(bank_type.Text));
+            sb.Append("&card_no=" + Uri.EscapeDataString(ban_id.Text));
+            sb.Append("&realname=" + Uri.EscapeDataString(realname));
+            sb.Append("&mobile=" + Uri.EscapeDataString(mobile));
+            sb.Append("&phone=" + Uri.EscapeDataString(phone));
+            sb.Append("&email=" + Uri.EscapeDataString(email));
+            sb.Append("&address=" + Uri.EscapeDataString(paddress));
+            sb.Append("&id_type=" + Uri.EscapeDataString(idtype));
+            sb.Append("&id_no=" + Uri.EscapeDataString(idno));
+            sb.Append("&id_addr=" + Uri.EscapeDataString(idaddr));
             sb.Append("&user_id=" + userid);
             sb.Append("&token=" + ((App)Application.Current).token);
 
-            var allmess = h_Post.PostHttp(url, sb.ToString());
-            // Only a null reply is reported. A reply that is not JSON, or lacks ret or data.code,
-            // throws here, because this handler has no catch.
-            if (allmess==null)
+            // No reply, a reply that is not JSON, or one that lacks ret or data.code shows the same
+            // failure message as a null reply.
+            try
             {
-                MessageBox.Show("请求失败!");
-                return ;
-            }
-            allmess = h_Post.ConvertJsonString(allmess);
-            Console.Write(allmess);
-            JObject json = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(allmess);
-
-            if (json["ret"].ToString() == "200")
-            {
-                if (json["data"]["code"].ToString() == "0")
+                var allmess = h_Post.PostHttp(url, sb.ToString());
+                if (allmess==null)
                 {
-                    // The profile refresh is queued on the dispatcher at Normal priority, so it
-                    // runs after this handler returns. The success box below is shown first.
-                    this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new NextPrimeDelegate(getuserinformationfun));
+                    MessageBox.Show("请求失败!");
+                    return ;
+                }
+                allmess = h_Post.ConvertJsonString(allmess);
+                Console.Write(allmess);
+                JObject json = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(allmess);
+
+                if (json["ret"].ToString() == "200")
+                {
+                    if (json["data"]["code"].ToString() == "0")
+                    {
+                        // The profile refresh is queued on the dispatcher at Normal priority, so it
+                        // runs after this handler returns. The success box below is shown first.
+                        this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new NextPrimeDelegate(getuserinformationfun));
                                    
-                    MessageBox.Show(json["data"]["msg"].ToString());
+                        MessageBox.Show(json["data"]["msg"].ToString());
                   
+                    }
+                    else
+                    {
+                
+                    MessageBox.Show(json["data"]["msg"].ToString());
+                    }
                 }
                 else
                 {
-                
-                MessageBox.Show(json["data"]["msg"].ToString());
+                    MessageBox.Show(json["msg"].ToString());
+               
                 }
             }
-            else
+            catch
             {
-                MessageBox.Show(json["msg"].ToString());
-               
+                MessageBox.Show("请求失败!");
             }
 
         }

@@ -47,13 +47,15 @@ namespace SybeLio
                 string service = "Assets.UserDeliveryList";
                 string url = (System.Windows.Application.Current as App).getip() + "service=" + service;
                 string uid = (System.Windows.Application.Current as App).user_id;
-                int hour = DateTime.UtcNow.Hour;
-                int minute = DateTime.UtcNow.Minute;
-                int second = DateTime.UtcNow.Second;
+                // One reading of the clock, so the parts below come from the same moment.
+                DateTime now = DateTime.UtcNow;
+                int hour = now.Hour;
+                int minute = now.Minute;
+                int second = now.Second;
                 // The subtraction is from 1970-01-01 at the current UTC hour, minute and second,
                 // so the span is whole days plus the sub-second part. For example, 20000 days and
                 // 0.4 s gives 1728000000.4, which converts to "1728000000".
-                TimeSpan ts1 = DateTime.UtcNow - new DateTime(1970, 1, 1, hour, minute, second, 0);
+                TimeSpan ts1 = now - new DateTime(1970, 1, 1, hour, minute, second, 0);
                 string start_time = Convert.ToInt64(ts1.TotalSeconds).ToString();
                 // The sign is the MD5 of service, start_time, token and user id joined in that
                 // order. Changing the order changes the signature.
@@ -137,15 +139,15 @@ namespace SybeLio
 
         /// <summary>
         /// Appending seven zeros multiplies the seconds by 10^7, the number of ticks per second, so
-        /// "60" becomes 600000000 ticks, or 60 s. The span is added to the epoch converted to local
-        /// time. An empty or negative stamp throws.
+        /// "60" becomes 600000000 ticks, or 60 s. The span is added to the UTC epoch and the sum is
+        /// shown in local time. An empty or negative stamp throws.
         /// </summary>
         private DateTime StampToDateTime(string timeStamp)
         {
-            DateTime dtstart = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1));
+            DateTime dtstart = new System.DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
             long lTime = long.Parse(timeStamp + "0000000");
             TimeSpan toNow = new TimeSpan(lTime);
-            return dtstart.Add(toNow);
+            return dtstart.Add(toNow).ToLocalTime();
         }
 
         private void update_btn_Click(object sender, RoutedEventArgs e)

@@ -27,16 +27,16 @@ namespace SybeLio
         /// </summary>
         DateTime StampToDateTime(string timeStamp)
         {
-            // The epoch is shifted to local time once, so the result is shown in local time.
-            DateTime dateTimeStart = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1)); 
+            // The sum is taken in UTC and shown in local time, with the offset of its own date.
+            DateTime dateTimeStart = new System.DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc); 
             long lTime = long.Parse(timeStamp + "0000000"); 
             TimeSpan toNow = new TimeSpan(lTime);
-            return dateTimeStart.Add(toNow);
+            return dateTimeStart.Add(toNow).ToLocalTime();
         }
 
         /// <summary>
         /// Fetches the user's trades for the current UTC day and refills the shared trade list. Any
-        /// failure is swallowed by the empty catch, and the grid keeps whatever the list holds.
+        /// failure shows one failure message, and the grid keeps whatever the list holds.
         /// </summary>
         private void get_revoke_list()
         {
@@ -47,14 +47,16 @@ namespace SybeLio
                 string url = (Application.Current as App).getip() + "service=" + str_service;
 
                 string user_id = (Application.Current as App).user_id;
-                int hour = DateTime.UtcNow.Hour;
-                int minute = DateTime.UtcNow.Minute;
-                int second = DateTime.UtcNow.Second;
+                // One reading of the clock, so the parts below come from the same moment.
+                DateTime now = DateTime.UtcNow;
+                int hour = now.Hour;
+                int minute = now.Minute;
+                int second = now.Second;
 
                 // Subtracting an epoch date that carries today's hour, minute and second leaves
                 // whole days. This gives the seconds from the epoch to today's UTC midnight, a
                 // multiple of 86400 up to sub-second rounding. That value is sent as start_time.
-                TimeSpan ts1 = DateTime.UtcNow - new DateTime(1970, 1, 1, hour, minute, second, 0);
+                TimeSpan ts1 = now - new DateTime(1970, 1, 1, hour, minute, second, 0);
                 Convert.ToInt64(ts1.TotalSeconds).ToString();
 
                 string str1 = Convert.ToInt64(ts1.TotalSeconds).ToString();
@@ -169,7 +171,7 @@ namespace SybeLio
             }
             catch
             {
-
+                MessageBox.Show("当日成交获取失败");
             }
         }
 

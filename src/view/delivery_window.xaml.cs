@@ -219,9 +219,10 @@ namespace SybeLio.view
                 sb.Append("&item_id=" + itemid);
                 sb.Append("&method=" + method);
                 sb.Append("&add_date=" + add_date);
-                sb.Append("&name=" + pname);
-                sb.Append("&address=" + deliveryaddress);
-                sb.Append("&mobile=" + mobile);
+                // Typed text is URL-encoded, so an '&' or '=' in it reaches the server as signed.
+                sb.Append("&name=" + Uri.EscapeDataString(pname));
+                sb.Append("&address=" + Uri.EscapeDataString(deliveryaddress));
+                sb.Append("&mobile=" + Uri.EscapeDataString(mobile));
             }
             else
             {
@@ -258,7 +259,7 @@ namespace SybeLio.view
                 sb.Append("&item_id=" + itemid);
                 sb.Append("&method=" + method);
                 sb.Append("&add_date=" + add_date);
-                sb.Append("&address=" + deliveryaddress);
+                sb.Append("&address=" + Uri.EscapeDataString(deliveryaddress));
             }
             // Checked after the sign is built but before anything is posted, so an empty address
             // sends nothing.
@@ -267,6 +268,9 @@ namespace SybeLio.view
                 MessageBox.Show("地址不能为空");
                 return;
             }
+            // No reply, or one that is not the expected JSON, shows that the request failed.
+            try
+            {
             String jsoninfo = posthelper.PostHttp(url, sb.ToString());
             jsoninfo = posthelper.ConvertJsonString(jsoninfo);
             Console.Write(jsoninfo);
@@ -292,16 +296,21 @@ namespace SybeLio.view
                 MessageBox.Show(jo["msg"].ToString());
             }
         }
+            catch
+            {
+                MessageBox.Show("交割申请失败");
+            }
+        }
         /// <summary>
         /// Appending seven zeros turns seconds into 100 ns ticks: "60" becomes 600,000,000 ticks,
-        /// one minute after local-time 1970-01-01. Non-digit text makes long.Parse throw.
+        /// one minute after 1970-01-01 UTC. Non-digit text makes long.Parse throw.
         /// </summary>
         private DateTime StampToDateTime(string timeStamp)
         {
-            DateTime dateTimeStart = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1));
+            DateTime dateTimeStart = new System.DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
             long lTime = long.Parse(timeStamp + "0000000");
             TimeSpan toNow = new TimeSpan(lTime);
-            return dateTimeStart.Add(toNow);
+            return dateTimeStart.Add(toNow).ToLocalTime();
         }
 
         public void getdelivery_list()
@@ -317,10 +326,12 @@ namespace SybeLio.view
             // Subtracting a 1970 date carrying today's UTC time of day leaves whole days plus
             // milliseconds, so start_time is about the Unix time of today's UTC midnight: on day
             // 20000 it is 1,728,000,000, or one more when the milliseconds round up.
-            int h = DateTime.UtcNow.Hour;
-            int m = DateTime.UtcNow.Minute;
-            int s = DateTime.UtcNow.Second;
-            TimeSpan ts = System.DateTime.UtcNow - new System.DateTime(1970, 1, 1, h, m, s);
+            // One reading of the clock, so the parts below come from the same moment.
+            DateTime now = DateTime.UtcNow;
+            int h = now.Hour;
+            int m = now.Minute;
+            int s = now.Second;
+            TimeSpan ts = now - new System.DateTime(1970, 1, 1, h, m, s);
             Convert.ToInt64(ts.TotalSeconds).ToString();
             String start_time = Convert.ToInt64(ts.TotalSeconds).ToString();
 
@@ -381,12 +392,12 @@ namespace SybeLio.view
                 }
                 else
                 {
-                    String info = jo["data"]["msg"].ToString();
+                    MessageBox.Show(jo["data"]["msg"].ToString());
                 }
             }
             else
             {
-                String info = jo["msg"].ToString();
+                MessageBox.Show(jo["msg"].ToString());
             }
         }
             catch
