@@ -21,11 +21,11 @@ namespace SybeLio
             // Both lookups are queued rather than called directly, so they run after the
             // constructor returns and the controls exist. They still run on the UI thread, one
             // after the other.
-            Dispatcher.BeginInvoke((Delegate)new NextPrimeDelegate(getava_money), System.Windows.Threading.DispatcherPriority.Normal);
+            Dispatcher.BeginInvoke(new NextPrimeDelegate(getava_money), System.Windows.Threading.DispatcherPriority.Normal);
 
             // At startup product_ID is empty, so this asks for the holdings of whatever id
             // getuse_id maps "" to.
-            Dispatcher.BeginInvoke((Delegate)new NextPrimeDelegate(getava_product_num), System.Windows.Threading.DispatcherPriority.Normal);
+            Dispatcher.BeginInvoke(new NextPrimeDelegate(getava_product_num), System.Windows.Threading.DispatcherPriority.Normal);
         }
         public delegate void NextPrimeDelegate();
         public void getava_product_num()
@@ -163,7 +163,7 @@ namespace SybeLio
             // BeginInvoke on the UI dispatcher still runs sellfun_thread on the UI thread, so the
             // window is blocked while the POST is in flight. The queued call only lets the click
             // handler return first.
-            Ok_btn.Dispatcher.BeginInvoke((Delegate)new NextPrimeDelegate(sellfun_thread), System.Windows.Threading.DispatcherPriority.Normal);
+            Ok_btn.Dispatcher.BeginInvoke(new NextPrimeDelegate(sellfun_thread), System.Windows.Threading.DispatcherPriority.Normal);
         }
         public void sellfun_thread()
         {
@@ -209,7 +209,7 @@ namespace SybeLio
                     System.Windows.MessageBox.Show(jbjson["data"]["msg"].ToString());
                     // After a successful sale only the held quantity is refreshed. Cash is not
                     // fetched again here.
-                    Dispatcher.BeginInvoke((Delegate)new NextPrimeDelegate(getava_product_num), System.Windows.Threading.DispatcherPriority.Normal);
+                    Dispatcher.BeginInvoke(new NextPrimeDelegate(getava_product_num), System.Windows.Threading.DispatcherPriority.Normal);
                 }
                 else
                 {
@@ -310,13 +310,13 @@ namespace SybeLio
         {
             // The holdings query is queued, while the name is set straight away, so the name
             // updates before the amount.
-            Dispatcher.BeginInvoke((Delegate)new NextPrimeDelegate(getava_product_num), System.Windows.Threading.DispatcherPriority.Normal);
+            Dispatcher.BeginInvoke(new NextPrimeDelegate(getava_product_num), System.Windows.Threading.DispatcherPriority.Normal);
             set_product_name();
         }
 
         private void update_btn_Click(object sender, RoutedEventArgs e)
         {
-            Dispatcher.BeginInvoke((Delegate)new NextPrimeDelegate(getava_product_num), System.Windows.Threading.DispatcherPriority.Normal);
+            Dispatcher.BeginInvoke(new NextPrimeDelegate(getava_product_num), System.Windows.Threading.DispatcherPriority.Normal);
         }
     }
 }

@@ -88,15 +88,15 @@ namespace SybeLio
             String postUri = ((App)Application.Current).getip() + "service=" + post;
             Console.WriteLine("卖出窗口"+postUri);
             String user_id = ((App)Application.Current).user_id;
-            String uesr_id_1 = ((App)Application.Current).getuse_id(product_id.Text);
+            String item_id = ((App)Application.Current).getuse_id(product_id.Text);
             // The signed string puts the item id first, ahead of the service name, token and user
             // id, unlike the cash and storage calls.
-            String sign = uesr_id_1 + post + ((App)Application.Current).token + user_id;
+            String sign = item_id + post + ((App)Application.Current).token + user_id;
             sign = help.getmd5(sign);
             StringBuilder json2 = new StringBuilder();
             Console.WriteLine(sign);
             json2.Append("sign=" + sign);
-            json2.Append("&item_id=" + uesr_id_1);
+            json2.Append("&item_id=" + item_id);
             json2.Append("&user_id=" + user_id);
             json2.Append("&token=" + ((App)Application.Current).token);
             string str = help.PostHttp(postUri, json2.ToString());
@@ -169,17 +169,17 @@ namespace SybeLio
                     {
 
                         useclass.userpositionproduct a = new useclass.userpositionproduct();
-                        String item_show_id = stu["data"]["data"][i]["item_id"].ToString();
+                        String pass_item_id = stu["data"]["data"][i]["item_id"].ToString();
                         String item_name = stu["data"]["data"][i]["item_name"].ToString();
-                        String pass_item_id = stu["data"]["data"][i]["item_id_show"].ToString();
+                        String pass_item_show_id = stu["data"]["data"][i]["item_id_show"].ToString();
                         String pass_price = stu["data"]["data"][i]["price"].ToString();
                         String pass_current_price = stu["data"]["data"][i]["current_price"].ToString();
                         String pass_amount = stu["data"]["data"][i]["amount"].ToString();
                         String pass_remain = stu["data"]["data"][i]["remain"].ToString();
                         String pass_market_value = stu["data"]["data"][i]["market_value"].ToString();
                         
-                        a.item_id = item_show_id;
-                        a.item_show_id = pass_item_id;
+                        a.item_id = pass_item_id;
+                        a.item_show_id = pass_item_show_id;
                         a.str_amount = pass_amount;
                         a.str_datamarket_value = pass_market_value;
                         a.str_current_price = pass_current_price;
@@ -388,17 +388,17 @@ namespace SybeLio
                 TimeSpan ts = now - new DateTime(1970, 1, 1, now_hour, now_minute, now_second, 0);
                 // Convert.ToInt64 rounds rather than truncates, so leftover milliseconds of .5 or
                 // more push the value one second past midnight.
-                String temp_club_id = Convert.ToInt64(ts.TotalSeconds).ToString();
+                String start_time = Convert.ToInt64(ts.TotalSeconds).ToString();
                 // The server checks this digest, so the concatenation order (service, start_time,
                 // token, user_id) must stay exactly as it is here.
-                String sign = post + temp_club_id + ((App)Application.Current).token + user_id;
+                String sign = post + start_time + ((App)Application.Current).token + user_id;
                 sign = help.getmd5(sign);
                 StringBuilder json2 = new StringBuilder();
                 Console.WriteLine(sign);
                 json2.Append("sign=" + sign);
                 json2.Append("&user_id=" + user_id);
                 json2.Append("&token=" + ((App)Application.Current).token);
-                json2.Append("&start_time=" + temp_club_id);
+                json2.Append("&start_time=" + start_time);
                 string str = help.PostHttp(postUri, json2.ToString());
                 str = help.ConvertJsonString(str);
                 if (str == "")  //服务器无响应

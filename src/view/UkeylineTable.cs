@@ -81,8 +81,7 @@ namespace SybeLio.view
 			DateTime dateTimeStart = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 			long lTime = long.Parse(timeStamp + "0000000");
 			TimeSpan toNow = new TimeSpan(lTime);
-			DateTime dateTimeResult = dateTimeStart.Add(toNow).ToLocalTime();
-			return dateTimeResult;
+			return dateTimeStart.Add(toNow).ToLocalTime();
 		}
 
 		/// <summary>
@@ -98,22 +97,22 @@ namespace SybeLio.view
 			// The sign is the MD5 of by_limit, item id, last_id and the service name joined in
 			// this order. The server must build the same string, so the order and values have to
 			// match the posted fields.
-			string startvalue = by_limit + (System.Windows.Application.Current as App).current_item_id + last_id + servicetype;
-			startvalue = helper.getmd5(startvalue);
+			string sign = by_limit + (System.Windows.Application.Current as App).current_item_id + last_id + servicetype;
+			sign = helper.getmd5(sign);
 			StringBuilder sb = new StringBuilder();
-			sb.Append("sign=" + startvalue);
+			sb.Append("sign=" + sign);
 			sb.Append("&item_id=" + (System.Windows.Application.Current as App).current_item_id);
 			sb.Append("&by_limit=" + by_limit);
 			sb.Append("&last_id=" + last_id);
-			string PostUrl = helper.PostHttp(url, sb.ToString());
-			PostUrl = helper.ConvertJsonString(PostUrl);
+			string response = helper.PostHttp(url, sb.ToString());
+			response = helper.ConvertJsonString(response);
 			// An empty converted response means nothing usable came back; the tick is skipped and
 			// the previous rows stay.
-			if (PostUrl == "")
+			if (response == "")
 			{
 				return;
 			}
-			Newtonsoft.Json.Linq.JObject jo = (Newtonsoft.Json.Linq.JObject)JsonConvert.DeserializeObject(PostUrl);
+			Newtonsoft.Json.Linq.JObject jo = (Newtonsoft.Json.Linq.JObject)JsonConvert.DeserializeObject(response);
 			// ret "200" and data.code "0" both mean success; any other value shows the server
 			// message in a modal box, and the poll waits until it is closed.
 			if (jo["ret"].ToString() == "200")
@@ -174,10 +173,10 @@ namespace SybeLio.view
 			string servicetype = "Lines.TimeLine";
 			string url = (System.Windows.Application.Current as App).getip() + "service=" + servicetype;
 			// Signed as MD5 of item id followed by the service name.
-			string startvalue = (System.Windows.Application.Current as App).current_item_id + servicetype;
-			startvalue = helper.getmd5(startvalue);
+			string sign = (System.Windows.Application.Current as App).current_item_id + servicetype;
+			sign = helper.getmd5(sign);
 			StringBuilder sb = new StringBuilder();
-			sb.Append("sign=" + startvalue);
+			sb.Append("sign=" + sign);
 			sb.Append("&item_id=" + (System.Windows.Application.Current as App).current_item_id);
 			// If no entry matches the current item, index 0 is used. If several match, the last
 			// one wins.
@@ -190,13 +189,13 @@ namespace SybeLio.view
 					filtration = i;
 				}
 			}
-			string PostUrl = helper.PostHttp(url, sb.ToString());
-			PostUrl = helper.ConvertJsonString(PostUrl);
-			if (PostUrl == "")
+			string response = helper.PostHttp(url, sb.ToString());
+			response = helper.ConvertJsonString(response);
+			if (response == "")
 			{
 				return;
 			}
-			Newtonsoft.Json.Linq.JObject jo = (Newtonsoft.Json.Linq.JObject)JsonConvert.DeserializeObject(PostUrl);
+			Newtonsoft.Json.Linq.JObject jo = (Newtonsoft.Json.Linq.JObject)JsonConvert.DeserializeObject(response);
 			if (jo["ret"].ToString() == "200")
 			{
 				if (jo["data"]["code"].ToString() == "0")
@@ -220,12 +219,11 @@ namespace SybeLio.view
 						string price = jo["data"]["info"][i2]["price"].ToString();
 						jo["data"]["info"][i2]["updown"].ToString();
 						jo["data"]["info"][i2]["updown_point"].ToString();
-						float valuestring = float.Parse(price);
-						float avg_valuestring = float.Parse(avg_price);
-						DateTime time = StampToDateTime(timer);
-						item.time = time;
-						item.value = valuestring;
-						item.avgvalue = avg_valuestring;
+						float price_value = float.Parse(price);
+						float avg_price_value = float.Parse(avg_price);
+						item.time = StampToDateTime(timer);
+						item.value = price_value;
+						item.avgvalue = avg_price_value;
 						// Volume must be an integer string; a decimal value makes int.Parse throw.
 						item.vol = int.Parse(volume);
 						(System.Windows.Application.Current as App).keylinedatalist[filtration].hourrlinecloumnvalueList.Add(item);
@@ -277,19 +275,19 @@ namespace SybeLio.view
 			}
 			int curr_keykine_type = (System.Windows.Application.Current as App).currrent_keykine_type;
 			// Signed as MD5 of item id, then line type number, then service name, in that order.
-			string startvalue = (System.Windows.Application.Current as App).current_item_id + curr_keykine_type.ToString() + servicetype;
-			startvalue = helper.getmd5(startvalue);
+			string sign = (System.Windows.Application.Current as App).current_item_id + curr_keykine_type.ToString() + servicetype;
+			sign = helper.getmd5(sign);
 			StringBuilder sb = new StringBuilder();
-			sb.Append("sign=" + startvalue);
+			sb.Append("sign=" + sign);
 			sb.Append("&item_id=" + (System.Windows.Application.Current as App).current_item_id);
 			sb.Append("&line_type=" + curr_keykine_type.ToString());
-			string PostUrl = helper.PostHttp(url, sb.ToString());
-			PostUrl = helper.ConvertJsonString(PostUrl);
-			if (PostUrl == "")
+			string response = helper.PostHttp(url, sb.ToString());
+			response = helper.ConvertJsonString(response);
+			if (response == "")
 			{
 				return;
 			}
-			Newtonsoft.Json.Linq.JObject jo = (Newtonsoft.Json.Linq.JObject)JsonConvert.DeserializeObject(PostUrl);
+			Newtonsoft.Json.Linq.JObject jo = (Newtonsoft.Json.Linq.JObject)JsonConvert.DeserializeObject(response);
 			// Failures are dropped silently here, unlike the other two polls.
 			if (jo["ret"].ToString() != "200" || jo["data"]["code"].ToString() != "0")
 			{
@@ -601,23 +599,23 @@ namespace SybeLio.view
 				case "30\u5206钟":
 				case "60\u5206钟":
 				case "120\u5206钟":
-					Xyear = Convert.ToInt32(CandleStickList[i].Date.Year);
-					Xmonth = Convert.ToInt32(CandleStickList[i].Date.Month);
-					Xday = Convert.ToInt32(CandleStickList[i].Date.Day);
-					Xhour = Convert.ToInt32(CandleStickList[i].Date.Hour);
-					Xmin = Convert.ToInt32(CandleStickList[i].Date.Minute);
+					Xyear = CandleStickList[i].Date.Year;
+					Xmonth = CandleStickList[i].Date.Month;
+					Xday = CandleStickList[i].Date.Day;
+					Xhour = CandleStickList[i].Date.Hour;
+					Xmin = CandleStickList[i].Date.Minute;
 					break;
 				case "\u65e5线":
 				case "\u5468线":
-					Xyear = Convert.ToInt32(CandleStickList[i].Date.Year);
-					Xmonth = Convert.ToInt32(CandleStickList[i].Date.Month);
-					Xday = Convert.ToInt32(CandleStickList[i].Date.Day);
+					Xyear = CandleStickList[i].Date.Year;
+					Xmonth = CandleStickList[i].Date.Month;
+					Xday = CandleStickList[i].Date.Day;
 					break;
 				case "\u6708线":
 				case "\u5b63线":
 				case "\u5e74线":
-					Xyear = Convert.ToInt32(CandleStickList[i].Date.Year);
-					Xmonth = Convert.ToInt32(CandleStickList[i].Date.Month);
+					Xyear = CandleStickList[i].Date.Year;
+					Xmonth = CandleStickList[i].Date.Month;
 					break;
 				}
 				DateTime dateTime = new DateTime(Xyear, Xmonth, Xday, Xhour, Xmin, 0);
@@ -627,7 +625,7 @@ namespace SybeLio.view
 				DayLineChart.SetValue("CLOSE", CandleStickList[i].Close, dateTime);
 				DayLineChart.SetValue("VOL", CandleStickList[i].Volume, dateTime);
 				// Typical price for the signal series; for C=10, H=12, L=8 it is (10+12+8)/3 = 10.
-				double valu1 = (Convert.ToDouble(CandleStickList[i].Close) + Convert.ToDouble(CandleStickList[i].High) + Convert.ToDouble(CandleStickList[i].Low)) / 3.0;
+				double valu1 = (CandleStickList[i].Close + CandleStickList[i].High + CandleStickList[i].Low) / 3.0;
 				DayLineChart.SetValue("(CLOSE+HIGH+LOW)/3", valu1, dateTime);
 			}
 			DayLineChart.Enabled = true;
@@ -659,8 +657,7 @@ namespace SybeLio.view
 					break;
 				}
 			}
-			List<model.date_value> CandleStickList = new List<model.date_value>();
-			CandleStickList = (System.Windows.Application.Current as App).keylinedatalist[filtration].hourrlinecloumnvalueList;
+			List<model.date_value> HourLineList = (System.Windows.Application.Current as App).keylinedatalist[filtration].hourrlinecloumnvalueList;
 			string watch_name = "\u5206时";
 			string out_id = (System.Windows.Application.Current as App).getout_id(PId.ToString());
 			string product_name = (System.Windows.Application.Current as App).getproduct_name(PId.ToString());
@@ -669,22 +666,22 @@ namespace SybeLio.view
 			hourlinechart.SetIntervalType(hourPanelID, ChartGraph.IntervalType.Min);
 			hourlinechart.SetIntervalType(volumePanelID, ChartGraph.IntervalType.Min);
 			hourlinechart.RefreshGraph();
-			for (int i = 0; i < CandleStickList.Count; i++)
+			for (int i = 0; i < HourLineList.Count; i++)
 			{
 				int Xyear = 1970;
 				int Xmonth = 1;
 				int Xday = 1;
 				int Xhour = 0;
 				int Xmin = 0;
-				Xyear = Convert.ToInt32(CandleStickList[i].time.Year);
-				Xmonth = Convert.ToInt32(CandleStickList[i].time.Month);
-				Xday = Convert.ToInt32(CandleStickList[i].time.Day);
-				Xhour = Convert.ToInt32(CandleStickList[i].time.Hour);
-				Xmin = Convert.ToInt32(CandleStickList[i].time.Minute);
+				Xyear = HourLineList[i].time.Year;
+				Xmonth = HourLineList[i].time.Month;
+				Xday = HourLineList[i].time.Day;
+				Xhour = HourLineList[i].time.Hour;
+				Xmin = HourLineList[i].time.Minute;
 				DateTime dateTime = new DateTime(Xyear, Xmonth, Xday, Xhour, Xmin, 0);
-				hourlinechart.SetValue("PRICE", CandleStickList[i].value, dateTime);
-				hourlinechart.SetValue("AVGPRICE", CandleStickList[i].avgvalue, dateTime);
-				hourlinechart.SetValue("VOL", CandleStickList[i].vol, dateTime);
+				hourlinechart.SetValue("PRICE", HourLineList[i].value, dateTime);
+				hourlinechart.SetValue("AVGPRICE", HourLineList[i].avgvalue, dateTime);
+				hourlinechart.SetValue("VOL", HourLineList[i].vol, dateTime);
 				hourlinechart.SetValue("HIGHPRICE", highpriceValue, dateTime);
 				hourlinechart.SetValue("LOWPRICE", lowpriceValue, dateTime);
 			}
