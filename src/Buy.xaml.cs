@@ -31,7 +31,7 @@ namespace SybeLio
             string id = "Assets.ShowCashByUserId";
             // The service name is carried in the query string, and it is also the first part of
             // the signed string, so the two must match.
-            string url_login = (Application.Current as App).getip()
+            string url = (Application.Current as App).getip()
                + "service=" + id;
 
             string user_id = (Application.Current as App).user_id;
@@ -49,7 +49,7 @@ namespace SybeLio
             data.Append("&user_id=" + user_id);
             data.Append("&token=" + (Application.Current as App).token);
 
-            string ret = helper.PostHttp(url_login, data.ToString());
+            string ret = helper.PostHttp(url, data.ToString());
             ret = helper.ConvertJsonString(ret);
             // ConvertJsonString yields an empty string when there is nothing to parse. In that
             // case the request is dropped silently, with no message shown.
@@ -67,12 +67,12 @@ namespace SybeLio
 
                 if (stuff["data"]["code"].ToString() == "0")
                 {
-                    double wtshouxufei = 0;
-                    wtshouxufei = double.Parse(stuff["data"]["cash"].ToString());
+                    double cash = 0;
+                    cash = double.Parse(stuff["data"]["cash"].ToString());
 
-                    (Application.Current as App).available_money = wtshouxufei;
+                    (Application.Current as App).available_money = cash;
 
-                    Available_money.Content = wtshouxufei.ToString();
+                    Available_money.Content = cash.ToString();
 
                 }
                 else
@@ -146,7 +146,7 @@ namespace SybeLio
 
             PostHelper helper = new PostHelper();
             string id = "Assets.ShowCashByUserId";
-            string url_login = (Application.Current as App).getip()
+            string url = (Application.Current as App).getip()
                + "service=" + id;
 
             string user_id = (Application.Current as App).user_id;
@@ -162,7 +162,7 @@ namespace SybeLio
             data.Append("&user_id=" + user_id);
             data.Append("&token=" + (Application.Current as App).token);
 
-            string ret = helper.PostHttp(url_login, data.ToString());
+            string ret = helper.PostHttp(url, data.ToString());
             ret = helper.ConvertJsonString(ret);
             if (ret == "")
             {
@@ -176,12 +176,12 @@ namespace SybeLio
 
                 if (stuff["data"]["code"].ToString() == "0")
                 {
-                    double wtshouxufei = 0;
-                    wtshouxufei = double.Parse(stuff["data"]["cash"].ToString());
+                    double cash = 0;
+                    cash = double.Parse(stuff["data"]["cash"].ToString());
 
-                    (Application.Current as App).available_money = wtshouxufei;
+                    (Application.Current as App).available_money = cash;
 
-                    Available_money.Content = wtshouxufei.ToString();
+                    Available_money.Content = cash.ToString();
                     if ((product_price.Text.Length > 0) && isNumberic(product_price.Text))
                     {
 
@@ -239,7 +239,7 @@ namespace SybeLio
 
             PostHelper helper = new PostHelper();
             string id = "Commission.Purchase";
-            string url_login = (Application.Current as App).getip()
+            string url = (Application.Current as App).getip()
                + "service=" + id;
             string user_id = (Application.Current as App).user_id;
             string price = product_price.Text;
@@ -271,7 +271,7 @@ namespace SybeLio
             data.Append("&item_id=" + item_id);
             data.Append("&price=" + price);
 
-            string ret = helper.PostHttp(url_login, data.ToString());
+            string ret = helper.PostHttp(url, data.ToString());
             ret = helper.ConvertJsonString(ret);
             if (ret == "")
             {

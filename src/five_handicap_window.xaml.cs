@@ -62,7 +62,7 @@ namespace SybeLio
 
                 PostHelper helper = new PostHelper();
                 string id = "Market.History";
-                string url_login = (App.Current as App).getip()
+                string url = (App.Current as App).getip()
                + "service=" + id;
                 string by_limit = "1";
                 string last_id = "20";
@@ -77,7 +77,7 @@ namespace SybeLio
                 data.Append("&item_id=" + (App.Current as App).current_item_id.ToString());
                 data.Append("&by_limit=" + by_limit);
                 data.Append("&last_id=" + last_id);
-                string ret = helper.PostHttp(url_login, data.ToString());
+                string ret = helper.PostHttp(url, data.ToString());
                 ret = helper.ConvertJsonString(ret);
                 if (ret == "")
                 {

@@ -555,7 +555,7 @@ namespace SybeLio.view
         private void product_id_Loaded(object sender, RoutedEventArgs e)
         {
             int num = (System.Windows.Application.Current as App).prouctidlists.Count;
-            (this.product_id as ComboBox).Items.Clear();         //首先清除原来的ComBOX数据
+            product_id.Items.Clear();         //首先清除原来的ComBOX数据
             for (int i = 0; i < num; i++)
             {
                 string s = (System.Windows.Application.Current as App).prouctidlists[i].outnum.ToString();

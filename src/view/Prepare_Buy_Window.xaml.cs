@@ -310,18 +310,18 @@ namespace SybeLio.view
             {
                 if (product_price.Text.Length > 0)
                 {
-                    double a = double.Parse(available_money.Content.ToString());
-                    double b = double.Parse(product_price.Text);
+                    double available = double.Parse(available_money.Content.ToString());
+                    double price = double.Parse(product_price.Text);
                     // If either cash or price is effectively zero, the method returns before
                     // dividing and the previous can-buy count stays on screen.
-                    if ((Math.Abs(a - 0.0000001f) < 0.00001f) || ((Math.Abs(b - 0.0000001f) < 0.00001f)))
+                    if ((Math.Abs(available - 0.0000001f) < 0.00001f) || ((Math.Abs(price - 0.0000001f) < 0.00001f)))
                     {
                         return;
                     }
                     // Cash divided by price, then by 1.003, so the count leaves about 0.3% of the
                     // cash unspent. The cast to UInt64 truncates. For example, 1000.00 at 10.00
                     // gives 100 / 1.003 = 99.7, shown as 99.
-                    UInt64 num = (UInt64)((a / b) / (1.003f));
+                    UInt64 num = (UInt64)((available / price) / (1.003f));
                     canbuy_num.Content = num.ToString();
 
                 }
@@ -345,14 +345,14 @@ namespace SybeLio.view
         {
             if (product_price.Text.Length > 0)
             {
-                double a = double.Parse(available_money.Content.ToString());
-                double b = double.Parse(product_price.Text);
-                if ((Math.Abs(a - 0.0000001f) < 0.00001f) || ((Math.Abs(b - 0.0000001f) < 0.00001f)))
+                double available = double.Parse(available_money.Content.ToString());
+                double price = double.Parse(product_price.Text);
+                if ((Math.Abs(available - 0.0000001f) < 0.00001f) || ((Math.Abs(price - 0.0000001f) < 0.00001f)))
                 {
                     return;
                 }
                 // Truncating cast, same 1.003 divisor as the TextChanged handler.
-                UInt64 num = (UInt64)((a / b) / (1.003f));
+                UInt64 num = (UInt64)((available / price) / (1.003f));
                 canbuy_num.Content = num.ToString();
 
             }
@@ -499,7 +499,7 @@ namespace SybeLio.view
             }
 
 
-            PostHelper post_cancel = new PostHelper();
+            PostHelper post_trade = new PostHelper();
             string sl_url = "Buried.BuriedTrade";
 
             string url = (Application.Current as App).getip() + "service=" + sl_url;
@@ -508,7 +508,7 @@ namespace SybeLio.view
 
             // Signed in the same order as delete: ids, service name, token, user_id.
             string data_sd = (str + sl_url + (Application.Current as App).token + user_id);
-            string sign = post_cancel.getmd5(data_sd);
+            string sign = post_trade.getmd5(data_sd);
 
             StringBuilder PostData = new StringBuilder();
 
@@ -518,8 +518,8 @@ namespace SybeLio.view
             PostData.Append("&token=" + (Application.Current as App).token);
             PostData.Append("&ids=" + str);
 
-            string ret_result = post_cancel.PostHttp(url, PostData.ToString());
-            ret_result = post_cancel.ConvertJsonString(ret_result);
+            string ret_result = post_trade.PostHttp(url, PostData.ToString());
+            ret_result = post_trade.ConvertJsonString(ret_result);
             Console.Write(ret_result);
             if (ret_result == "")
             {
@@ -531,11 +531,11 @@ namespace SybeLio.view
             {
                 if (jb["data"]["code"].ToString() == "0")
                 {
-                    string vv = jb["data"]["msg"].ToString();
+                    string msg = jb["data"]["msg"].ToString();
                     // Instead of removing rows locally, the list is reloaded through the
                     // dispatcher, so it reflects whatever the server now holds.
                     btn_submit.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new NextPrimeDelegate(getburie_list));
-                    MessageBox.Show(vv, "星河交易平台");
+                    MessageBox.Show(msg, "星河交易平台");
 
 
                 }
