@@ -93,10 +93,9 @@ namespace SybeLio
                     {
                         var count = jo["data"]["info"].Count();
                         Revokeorderlist.Clear();
-                        Revokeorderlist.Clear();
                         for(var i=0;i<count;i++)
                         {                           
-                            useclass.Trad_order_list temp_user=new useclass.Trad_order_list();
+                            useclass.Trad_order_list temp_order=new useclass.Trad_order_list();
                             var id = jo["data"]["info"][i]["id"].ToString();
                             var item_id = jo["data"]["info"][i]["item_id"].ToString();
                             var order_price = jo["data"]["info"][i]["order_price"].ToString();
@@ -109,43 +108,43 @@ namespace SybeLio
                             var trade_amount = jo["data"]["info"][i]["trade_amount"].ToString();
                             var trade_price = jo["data"]["info"][i]["trade_price"].ToString();
 
-                            temp_user.str_id = id;
+                            temp_order.str_id = id;
                             // The item id is mapped to its display id first, and the name is
                             // looked up by that display id, so these two lines must stay in this
                             // order.
-                            temp_user.str_item_id_show = ((App)System.Windows.Application.Current).getout_id(item_id);
-                            temp_user.str_item_name = ((App)System.Windows.Application.Current).getproduct_name(temp_user.str_item_id_show);
-                            temp_user.str_amount = order_amount;
-                            temp_user.str_price = order_price;
-                            temp_user.str_add_time = StampToDateTime(trade_time).ToString("yyyy-MM-dd HH:mm:ss");
+                            temp_order.str_item_id_show = ((App)System.Windows.Application.Current).getout_id(item_id);
+                            temp_order.str_item_name = ((App)System.Windows.Application.Current).getproduct_name(temp_order.str_item_id_show);
+                            temp_order.str_amount = order_amount;
+                            temp_order.str_price = order_price;
+                            temp_order.str_add_time = StampToDateTime(trade_time).ToString("yyyy-MM-dd HH:mm:ss");
                             // Any direction other than "0" is shown as sell.
                             if (direction == "0")
                             {
-                                temp_user.str_direction = "买";
+                                temp_order.str_direction = "买";
                             }
                             else
                             {
-                                temp_user.str_direction = "卖";
+                                temp_order.str_direction = "卖";
                             }
                             // A flag other than 0, 1 or 2 leaves str_flag unset.
                             if (flag == "0")
                             {
-                                temp_user.str_flag = "否";
+                                temp_order.str_flag = "否";
                             }
                             else if (flag == "1")
                             {
-                                temp_user.str_flag = "主动买";
+                                temp_order.str_flag = "主动买";
                             }
                             else if (flag == "2")
                             {
-                                temp_user.str_flag =  "主动卖";
+                                temp_order.str_flag =  "主动卖";
                             }
-                            temp_user.str_trade_amount = trade_amount;
-                             temp_user.str_trade_fee = trade_fee;
-                             temp_user.str_trade_value = trade_value;
-                             temp_user.str_trade_price = trade_price;
-                            temp_user.settextcolor();
-                            Revokeorderlist.Add(temp_user);
+                            temp_order.str_trade_amount = trade_amount;
+                             temp_order.str_trade_fee = trade_fee;
+                             temp_order.str_trade_value = trade_value;
+                             temp_order.str_trade_price = trade_price;
+                            temp_order.settextcolor();
+                            Revokeorderlist.Add(temp_order);
                         }
                         // DataContext is set on each successful query, so the grid always shows
                         // this window's own collection.

@@ -36,7 +36,7 @@ namespace SybeLio
                 Self_Picking ord_product = sender == item1
                     ? ((App)Application.Current).product_self_picking_list.FirstOrDefault(p => p.item_id_show == ((product_detail_list)this.Lst_Positiona.SelectedItem).main_3)
                     : (Self_Picking)this.Lst_Position.SelectedItem;
-                string use_id = ord_product.self_picking_id;
+                string self_picking_id = ord_product.self_picking_id;
                 if (!((App)Application.Current).IsUserLogin)
                 {
                     MessageBox.Show("请先登录");
@@ -51,14 +51,14 @@ namespace SybeLio
 
 
                 // The sign joins the ids, method, token and user id in that order.
-                string msstr = use_id + method + ((App)Application.Current).token + user_id;
+                string msstr = self_picking_id + method + ((App)Application.Current).token + user_id;
                 msstr = postHper.getmd5(msstr);
                 StringBuilder paraUrlCoded = new StringBuilder();
                 Console.WriteLine(msstr);
                 paraUrlCoded.Append("sign=" + msstr);
                 paraUrlCoded.Append("&user_id=" + user_id);
                 paraUrlCoded.Append("&token=" + ((App)Application.Current).token);
-                paraUrlCoded.Append("&ids=" + use_id);
+                paraUrlCoded.Append("&ids=" + self_picking_id);
                 string result = postHper.PostHttp(URIMETHOD, paraUrlCoded.ToString());
                 result = postHper.ConvertJsonString(result);
                 JObject jo = (JObject)JsonConvert.DeserializeObject(result);

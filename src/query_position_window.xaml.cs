@@ -77,8 +77,7 @@ namespace SybeLio
                 {
                     if (jo2["data"]["code"].ToString() == "0")
                     {
-                        var array = jo2["data"]["data"];
-                        var count = array.Count(); //获取交割条数
+                        var count = jo2["data"]["data"].Count(); //获取交割条数
                         // Cleared only after ret and code check out. A failed reply leaves the
                         // previous rows in place.
                         orderlist.Clear();

@@ -74,8 +74,7 @@ namespace SybeLio
                 {
                     if (jo2["data"]["code"].ToString() == "0")
                     {
-                        var array = jo2["data"]["info"];
-                        var count = array.Count();
+                        var count = jo2["data"]["info"].Count();
 
                         Revokeorderlist.Clear();
                         for (int i = 0; i < count; i++)

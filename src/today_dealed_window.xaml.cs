@@ -57,19 +57,17 @@ namespace SybeLio
                 // whole days. This gives the seconds from the epoch to today's UTC midnight, a
                 // multiple of 86400 up to sub-second rounding. That value is sent as start_time.
                 TimeSpan ts1 = now - new DateTime(1970, 1, 1, hour, minute, second, 0);
-                Convert.ToInt64(ts1.TotalSeconds).ToString();
-
-                string str1 = Convert.ToInt64(ts1.TotalSeconds).ToString();
+                string str_start_time = Convert.ToInt64(ts1.TotalSeconds).ToString();
                 // The sign is the MD5 of service, start_time, token and user_id joined in exactly
                 // this order. Changing the order or any part changes the hash.
-                string str_sign = str_service + str1 + (Application.Current as App).token + user_id;
+                string str_sign = str_service + str_start_time + (Application.Current as App).token + user_id;
                 str_sign = mess_post.getmd5(str_sign);
                 StringBuilder param = new StringBuilder();
                 Console.WriteLine(str_sign);
                 param.Append("sign=" + str_sign);
                 param.Append("&user_id=" + user_id);
                 param.Append("&token=" + (Application.Current as App).token);
-                param.Append("&start_time=" + str1);
+                param.Append("&start_time=" + str_start_time);
 
                 string ret = mess_post.PostHttp(url, param.ToString());
                 // With no response the method returns before the shared list is cleared, so the

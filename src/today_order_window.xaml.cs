@@ -64,18 +64,16 @@ namespace SybeLio
                 // Today's time of day cancels out, so the result is the seconds from the epoch to
                 // today's UTC midnight.
                 TimeSpan ts1 = now - new DateTime(1970, 1, 1, hour, minute, second, 0);
-                Convert.ToInt64(ts1.TotalSeconds).ToString();
-
-                string str1 = Convert.ToInt64(ts1.TotalSeconds).ToString();
+                string str_start_time = Convert.ToInt64(ts1.TotalSeconds).ToString();
                 // The MD5 sign covers service, start_time, token and user_id in this order.
-                string str_sign = str_service + str1 + (Application.Current as App).token + user_id;
+                string str_sign = str_service + str_start_time + (Application.Current as App).token + user_id;
                 str_sign = mess_post.getmd5(str_sign);
                 StringBuilder param = new StringBuilder();
                 Console.WriteLine(str_sign);
                 param.Append("sign=" + str_sign);
                 param.Append("&user_id=" + user_id);
                 param.Append("&token=" + (Application.Current as App).token);
-                param.Append("&start_time=" + str1);
+                param.Append("&start_time=" + str_start_time);
 
                 string ret = mess_post.PostHttp(url, param.ToString());
                 ret = mess_post.ConvertJsonString(ret);

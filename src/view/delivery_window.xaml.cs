@@ -112,8 +112,7 @@ namespace SybeLio.view
             {
                 if (jo["data"]["code"].ToString() == "0")
                 {
-                    String avanum = jo["data"]["amount"].ToString();
-                    product_canuse_num.Text = avanum;
+                    product_canuse_num.Text = jo["data"]["amount"].ToString();
                 }
                 else
                 {
@@ -185,8 +184,8 @@ namespace SybeLio.view
         {
             PostHelper posthelper = new PostHelper();
 
-            String product_id_ = "Assets.UserItemDelivery";
-            String url = (((App)Application.Current).getip()) + "service=" + product_id_;
+            String service = "Assets.UserItemDelivery";
+            String url = (((App)Application.Current).getip()) + "service=" + service;
             String userid = ((App)Application.Current).user_id;
 
             String amount_ = delivery_num.Text;
@@ -194,7 +193,7 @@ namespace SybeLio.view
 
             // SelectedDate is nullable; Convert.ToDateTime turns no selection into
             // DateTime.MinValue instead of throwing.
-            DateTime adddate = (DateTime)Convert.ToDateTime(datepicker.SelectedDate);
+            DateTime adddate = Convert.ToDateTime(datepicker.SelectedDate);
 
             // No zero padding: month 3, day 5 ends in "-3-5". The same string goes into both sign
             // and body, so they cannot disagree.
@@ -209,7 +208,7 @@ namespace SybeLio.view
                 String pname = delivery_user_name.Text;
                 // Values in alphabetical order of their names: add_date, address, amount, item_id,
                 // method, mobile, name, service, token, user_id.
-                sign = add_date + deliveryaddress + amount_ + itemid + method+ mobile+ pname + product_id_ + ((App)Application.Current).token + userid;
+                sign = add_date + deliveryaddress + amount_ + itemid + method+ mobile+ pname + service + ((App)Application.Current).token + userid;
                 sign = posthelper.getmd5(sign);
                 Console.WriteLine(sign);
                 sb.Append("sign=" + sign);
@@ -249,7 +248,7 @@ namespace SybeLio.view
                     deliveryaddress = "沈阳";
                 }
                 // Same order without mobile and name, which pickup does not send.
-                sign = add_date + deliveryaddress + amount_ + itemid + method + product_id_ + ((App)Application.Current).token + userid;
+                sign = add_date + deliveryaddress + amount_ + itemid + method + service + ((App)Application.Current).token + userid;
                 sign = posthelper.getmd5(sign);
                 Console.WriteLine(sign);
                 sb.Append("sign=" + sign);
@@ -320,8 +319,8 @@ namespace SybeLio.view
 
 
             PostHelper posthelper = new PostHelper();
-            String product_id_ = "Assets.UserDeliveryList";
-            String url = (((App)Application.Current).getip()) + "service=" + product_id_;
+            String service = "Assets.UserDeliveryList";
+            String url = (((App)Application.Current).getip()) + "service=" + service;
             String userid = ((App)Application.Current).user_id;
             // Subtracting a 1970 date carrying today's UTC time of day leaves whole days plus
             // milliseconds, so start_time is about the Unix time of today's UTC midnight: on day
@@ -332,11 +331,10 @@ namespace SybeLio.view
             int m = now.Minute;
             int s = now.Second;
             TimeSpan ts = now - new System.DateTime(1970, 1, 1, h, m, s);
-            Convert.ToInt64(ts.TotalSeconds).ToString();
             String start_time = Convert.ToInt64(ts.TotalSeconds).ToString();
 
             // Sign order: service, start_time, token, user_id.
-            String sign = product_id_ + start_time + ((App)Application.Current).token + userid;
+            String sign = service + start_time + ((App)Application.Current).token + userid;
             sign = posthelper.getmd5(sign);
             StringBuilder sb = new StringBuilder();
             Console.WriteLine(sign);
