@@ -586,20 +586,20 @@ namespace SybeLio
 
 
                    
-                    var phone = new PostHelper();
+                    var selfpicking_ph = new PostHelper();
                     var service_selfstorage_uritemp = "Optional.ListAll";
                     var tokenstring = ((App)Application.Current).token;
                     var userstring = ((App)Application.Current).user_id;
                     var service_selfstorage_urlString = ((App)Application.Current).getip() + "service=" + service_selfstorage_uritemp;
                     Console.WriteLine("大盘行情:" + service_selfstorage_urlString);
                     var md5_self_pickingstr = service_selfstorage_uritemp + tokenstring + userstring;
-                    md5_self_pickingstr = phone.getmd5(md5_self_pickingstr);
+                    md5_self_pickingstr = selfpicking_ph.getmd5(md5_self_pickingstr);
                     var postSelfpickingString = new StringBuilder();
                     postSelfpickingString.Append("sign=" + md5_self_pickingstr);
                     postSelfpickingString.Append("&user_id=" + userstring);
                     postSelfpickingString.Append("&token=" + tokenstring);
-                    var resultselfpickingString = phone.PostHttp(service_selfstorage_urlString, postSelfpickingString.ToString());
-                    resultselfpickingString = phone.ConvertJsonString(resultselfpickingString);
+                    var resultselfpickingString = selfpicking_ph.PostHttp(service_selfstorage_urlString, postSelfpickingString.ToString());
+                    resultselfpickingString = selfpicking_ph.ConvertJsonString(resultselfpickingString);
                     if (resultselfpickingString == "")
                     {
                         return;
@@ -758,19 +758,19 @@ namespace SybeLio
                     return;
                 }
 
-                var phone = new PostHelper();
+                var ph = new PostHelper();
                 var service_userinformation_uritemp = "Members.GetInfo";
                 var tokenstring = ((App)Application.Current).token;
                 var userstring = ((App)Application.Current).user_id;
                 var service_userinformation_urlString = ((App)Application.Current).getip() + "service=" + service_userinformation_uritemp;
                 var md5_information_str = service_userinformation_uritemp + tokenstring + userstring;
-                md5_information_str = phone.getmd5(md5_information_str);
+                md5_information_str = ph.getmd5(md5_information_str);
                 var postuserinformationString = new StringBuilder();
                 postuserinformationString.Append("sign=" + md5_information_str);
                 postuserinformationString.Append("&user_id=" + userstring);
                 postuserinformationString.Append("&token=" + tokenstring);
-                var userinfomationresult = phone.PostHttp(service_userinformation_urlString, postuserinformationString.ToString());
-                userinfomationresult = phone.ConvertJsonString(userinfomationresult);
+                var userinfomationresult = ph.PostHttp(service_userinformation_urlString, postuserinformationString.ToString());
+                userinfomationresult = ph.ConvertJsonString(userinfomationresult);
                 if (userinfomationresult == "")
                 {
                     return;
@@ -856,15 +856,14 @@ namespace SybeLio
                         string trade_amount_string = values["data"]["info"][i]["trade_amount"].ToString();
                         string trade_time_string = values["data"]["info"][i]["trade_time"].ToString();
                        
-                        var flag_string = int.Parse(values["data"]["info"][i]["flag"].ToString());
-                        var time_all = StampToDateTime(trade_time_string).Hour.ToString("00")+ ":" + StampToDateTime(trade_time_string).Minute.ToString("00");
-                        tread_history.trade_time = time_all;
+                        var flag = int.Parse(values["data"]["info"][i]["flag"].ToString());
+                        tread_history.trade_time = StampToDateTime(trade_time_string).Hour.ToString("00")+ ":" + StampToDateTime(trade_time_string).Minute.ToString("00");
                         tread_history.trade_price = trade_price_string;
                         tread_history.trade_amount = trade_amount_string;
-                        tread_history.flag = flag_string;
+                        tread_history.flag = flag;
                         // Flag 1 is drawn red and any other flag green, matching the candle
                         // colouring.
-                        if (flag_string == 1)
+                        if (flag == 1)
                         {
                             tread_history.textcolor = new SolidColorBrush(System.Windows.Media.Color.FromRgb(255, 82, 80));
                         }
@@ -937,12 +936,11 @@ namespace SybeLio
                             string updown_point_string = values["data"]["info"][i]["updown_point"].ToString();
 
                         
-                            var price_double = float.Parse(price_string);
-                            var avg_price_double = float.Parse(avg_price_string);
-                            DateTime dt = StampToDateTime(time_string);
-                            tempvalue.time = dt;
-                            tempvalue.value = price_double;
-                            tempvalue.avgvalue = avg_price_double;
+                            var price_value = float.Parse(price_string);
+                            var avg_price_value = float.Parse(avg_price_string);
+                            tempvalue.time = StampToDateTime(time_string);
+                            tempvalue.value = price_value;
+                            tempvalue.avgvalue = avg_price_value;
                             tempvalue.vol =  int.Parse(vol_string);
                             keylinelist.hourrlinecloumnvalueList.Add(tempvalue);
                               
@@ -1254,8 +1252,7 @@ namespace SybeLio
             if (values["ret"].ToString() == "200")
             {
                 // Only the detail page URL is kept; a non-200 reply leaves webstring unchanged.
-                var webstring_string = values["data"]["url"].ToString();
-                keylinelist.webstring = webstring_string;
+                keylinelist.webstring = values["data"]["url"].ToString();
             
 
             }
@@ -1355,8 +1352,7 @@ namespace SybeLio
                 this.fastbuy = new Buy();
            // The buy dialog opens on the current item, mapped from its internal id to the
            // displayed code.
-           var in_gettd= ((App)Application.Current).current_item_id.ToString();
-                this.fastbuy.productnum.Text = ((App)Application.Current).getout_id(in_gettd);
+           this.fastbuy.productnum.Text = ((App)Application.Current).getout_id(((App)Application.Current).current_item_id.ToString());
 
                
    fastbuy.product_price_fun();
@@ -1439,9 +1435,7 @@ namespace SybeLio
 
                     // The available cash is cached on App for the trade dialogs; a non-numeric
                     // value throws out of this method.
-                    var available_money_string = values["data"]["cash"].ToString();
-                    var available_money_double = double.Parse(available_money_string);
-                    ((App)Application.Current).available_money = available_money_double;
+                    ((App)Application.Current).available_money = double.Parse(values["data"]["cash"].ToString());
                     ((App)Application.Current).IsUserLogin = true;
                 }
                 else
